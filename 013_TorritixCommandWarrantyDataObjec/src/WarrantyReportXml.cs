@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using Torritix.CommonFramework.Utilities.XML;
+
+namespace Torritix.Command.Warranty.DataObject
+{
+    /// <summary>
+    /// The schemaVersion attribute is read-only, so XmlSerializer writes it but never sets it on
+    /// read; every serialized report carries "1.0" whatever the input said.
+    /// </summary>
+    [XmlRoot("Warranty")]
+    public class WarrantyReportXml: XmlSerialized
+    {
+        private const string SCHEMA_VERSION = "1.0";
+
+        [XmlAttribute("schemaVersion")]
+        public string SchemaVersion
+        {
+            get { return SCHEMA_VERSION; }
+        }
+
+        [XmlElement("Asset")]
+        public List<WarrantyObject> WarrantyList { get; set; }
+    }
+}
