@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Xml;
@@ -191,9 +192,13 @@ namespace InstallUtilDLL
                 string searchPattern = Path.GetFileNameWithoutExtension(fileName) + "_Upgrade" + "_*" + Path.GetExtension(fileName);
 
                 string[] filelist = Directory.GetFiles(sourceDir, searchPattern, SearchOption.AllDirectories);
-                // Sorting is ordinal on the full path, not by version, so "1.10" sorts before
-                // "1.9"; patch versions need equal digit counts to apply in order.
-                Array.Sort(filelist);
+                // Sorted by the version in the name, so "1.9" applies before "1.10"; patches of
+                // one version keep the name order (Add, Change, Remove).
+                Array.Sort(filelist, (a, b) =>
+                {
+                    int byVersion = Comparer<Version>.Default.Compare(GetVersionFromName(a), GetVersionFromName(b));
+                    return byVersion != 0 ? byVersion : string.Compare(a, b);
+                });
 
                 return filelist;
             }

@@ -26,10 +26,9 @@ namespace InstallUtilDLL
 			{
 				try
 				{
-					// The value name is upper-cased before lookup; registry names ignore case, so
-					// this only changes the string passed. A non-string value fails the cast and
-					// empty is returned.
-					value = (string)subkeyLocalMachine.GetValue(keyName.ToUpper());
+					// The value is read under the name it was written with (Mono's registry names
+					// are case-sensitive). A non-string value fails the cast and empty is returned.
+					value = (string)subkeyLocalMachine.GetValue(keyName);
 				}
 				catch (Exception) { }
 			}
@@ -54,7 +53,7 @@ namespace InstallUtilDLL
 			{
 				try
 				{
-					value = (string)subkeyLocalMachine.GetValue(keyName.ToUpper());
+					value = (string)subkeyLocalMachine.GetValue(keyName);
 				}
 				catch (Exception) { }
 			}

@@ -17,6 +17,7 @@ namespace Torritix.Command.Warranty.DataObject
         public string SchemaVersion
         {
             get { return SCHEMA_VERSION; }
+            set { }
         }
 
         [XmlElement("Asset")]
