@@ -1,4 +1,4 @@
-namespace CabinetFile{
+namespace Torritix.CommandIntegrationSuite.SccmUtils.CabinetFile{
     /// <summary>
     /// File-operation replies that a cabinet callback returns.
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace CabinetFile
+namespace Torritix.CommandIntegrationSuite.SccmUtils.CabinetFile
 {
     /// <summary>
     /// Callback invoked for each cabinet notification; the return value depends on the

@@ -1,4 +1,4 @@
-namespace CabinetFile
+namespace Torritix.CommandIntegrationSuite.SccmUtils.CabinetFile
 {
     /// <summary>
     /// Tells the cabinet walker whether to only visit files or to extract them.

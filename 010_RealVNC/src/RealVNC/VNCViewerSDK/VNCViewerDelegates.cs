@@ -5,8 +5,26 @@ namespace RealVNC.VNCViewerSDK
 {
   public delegate void VNCViewerServerInitCallbackHandler(
     IVNCViewerEvents sender,
-    VNCPixelFormat   pixelFormat, 
-    string           desktopName);
+    Size             desktopSize,
+    string           desktopName,
+    VNCPixelFormat   pixelFormat);
+
+  public delegate void VNCViewerStatusCallbackHandler(
+    IVNCViewerEvents sender,
+    VNCViewerStatus  status,
+    string           closeReason);
+
+  public delegate void VNCViewerServerSignatureCallbackHandler(
+    IVNCViewerEvents sender,
+    byte[]           signature);
+
+  public delegate void VNCViewerServerCutTextCallbackHandler(
+    IVNCViewerEvents sender,
+    string           text);
+
+  public delegate void VNCViewerRotationCallbackHandler(
+    IVNCViewerEvents sender,
+    VNCRotation      rotation);
 
   public delegate void VNCViewerPixelFormatChangedCallbackHandler(
     IVNCViewerEvents sender,

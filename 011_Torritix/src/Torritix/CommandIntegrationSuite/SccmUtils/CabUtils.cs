@@ -15,7 +15,7 @@ using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Torritix.CommandIntegrationSuite.SccmUtils.CabinetFile;
 using Torritix.CommonFramework.Logging;
 using System.Text.RegularExpressions;
-using Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.SccmObjectInstaller;
+using static Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.SccmObjectInstaller;
 
 namespace Torritix.CommandIntegrationSuite.SccmUtils
 {
