@@ -1,5 +1,12 @@
 using System;
 using System.IO;
+using InstallUtilDLL;
+using Microsoft.Win32;
+using Torritix.Command.vProOutOfBand.Utils.Settings;
+using Xunit;
+
+// The tests share the plugin's registry settings, so they run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Torritix.OutOfBand.Tests
 {
@@ -15,7 +22,22 @@ namespace Torritix.OutOfBand.Tests
             string folder = Path.Combine(Path.GetTempPath(), "oob-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(folder, "registry"));
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
             return folder;
+        }
+
+        /// <summary>
+        /// Installs the standalone (SBS) settings with a new store file of the given name.
+        /// </summary>
+        public static string Standalone(string storeName)
+        {
+            string store = Path.Combine(Folder, storeName);
+            new MigrateSettings().MigrateDefaultSettingsForSBSPlugin("Advanced");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Torritix\vPro AMT Plugin"))
+            {
+                key.SetValue(ProgramConfigData.KEY_SQLCE_FILE_PATH, store);
+            }
+            return store;
         }
     }
 }

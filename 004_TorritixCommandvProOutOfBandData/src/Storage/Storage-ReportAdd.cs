@@ -4,6 +4,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
     using System.Collections.Generic;
     using CommonFramework.Logging;
     using Defs;
+    using Battery = Defs.Battery;
     using Reports;
     using Reports.BatteryHealth;
     using Reports.HardwareInventory;

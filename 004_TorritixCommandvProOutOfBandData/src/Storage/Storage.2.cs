@@ -614,7 +614,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                                 // the system's machine type. An index past the end of that list
                                 // throws, which is caught below, logged, and reported as an empty
                                 // power package instead of dropping the whole report.
-                                if (system.Machine_type == (byte) MachineType.Mobile)
+                                if (system.Machine_type == (byte) MachineType.Notebook)
                                 {
                                     ima.IntelManageabilityInfo.PowerPackage =
                                         ConfigureIntelManageability.MobilePowerPackages[report.Power_package];
@@ -677,7 +677,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                         imr.Ider_enabled = (byte) (report.IntelManageabilityInfo.IderEnabled ? 1 : 0);
                         imr.Power_package = (byte) 0;
                         IList<String> powerPackageList =
-                            (report.SystemInfo.MachineType == MachineType.Mobile
+                            (report.SystemInfo.MachineType == MachineType.Notebook
                                 ? ConfigureIntelManageability.MobilePowerPackages
                                 : ConfigureIntelManageability.DesktopPowerPackages);
 

@@ -7,7 +7,6 @@ using System.Data.Linq;
 using Torritix.CommonFramework.Logging;
 using Torritix.Command.vProOutOfBand.Data.Tasks;
 using Torritix.Command.vProOutOfBand.Utils.Scheduler;
-using Torritix.Command.vProOutOfBand.CommonFramework;
 using Torritix.Command.vProOutOfBand.Utils.SecurityUtils;
 using Microsoft.Win32;
 using System.Collections;

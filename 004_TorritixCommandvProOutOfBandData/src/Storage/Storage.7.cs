@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.Linq;
 
 using Torritix.Command.vProOutOfBand.Data.Tasks;
-using Torritix.Command.vProOutOfBand.Data.Log;
 using Torritix.Command.vProOutOfBand.Data.Settings;
 using Torritix.Command.vProOutOfBand.Data.Settings.Connection;
 using Torritix.Command.vProOutOfBand.Data.Settings.KVM;
@@ -447,7 +446,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
             list.Add(usbDrive);
             // Any file system value other than FAT, including null, is passed to the script as
             // fat32.
-            list.Add(fileSystem == FileSystemType.FAT ? "fat" : "fat32");
+            list.Add(fileSystem == FileSystemType.Fat16 ? "fat" : "fat32");
             //Instantiate the Assembly for the current Application
             Assembly asm = Assembly.GetExecutingAssembly();
 
@@ -782,7 +781,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 VideoScreen videoScreen;
                 // DisplayPort maps to the primary screen; every other output type maps to the
                 // secondary screen.
-                if (videoOutput == VideoOutputType.DISPLAY_PORT)
+                if (videoOutput == VideoOutputType.Primary)
                 {
                     videoScreen = VideoScreen.Primary;
                 }

@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;  // Contains the BackgroundWorker
 using Torritix.CommandIntegrationSuite.SccmUtils;
 using System.IO;
+using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Torritix.CommandIntegrationSuite.SccmUtils.CabinetFile;
 using Torritix.CommonFramework.Logging;

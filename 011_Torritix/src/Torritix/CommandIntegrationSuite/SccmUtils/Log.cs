@@ -3,10 +3,11 @@ using System.IO;
 using System.Reflection;
 using System.Diagnostics;
 
-namespace Torritix.CommandIntegrationSuite.SccmUtils
+namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
 {
     /// <summary>
-    /// debug source and messge output class
+    /// debug source and messge output class, for the task sequence plug-in and the object installer
+    /// extensions; kept out of SccmUtils, whose Log.Write calls go to Torritix.CommonFramework.Logging.Log
     /// </summary>
     public static class Log
     {

@@ -245,7 +245,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
         /// Copies the registry settings into the static Log configuration. Returns false if any
         /// read or assignment throws, and assignments made before the failure stay in effect.
         /// </summary>
-        public static bool InitProgramConfigData(Boolean logHeaderEnabled)
+        public static bool InitProgramConfigData(Boolean optionalOverrideLog)
         {
             try
             {
@@ -261,7 +261,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                 Log.LogFileSize = ProgramConfigData.LogFileSizeInMegaBytes * 1024 * 1024;
                 Log.ProductName = ProgramConfigData.FULL_PRODUCT_NAME;
 
-                Log.LogHeaderEnabled = logHeaderEnabled;
+                Log.LogHeaderEnabled = optionalOverrideLog;
 
                 return true;
             }

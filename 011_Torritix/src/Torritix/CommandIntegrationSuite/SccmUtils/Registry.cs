@@ -11,6 +11,16 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
     /// </summary>
     public static class Registry
     {
+        private const string LocalMachineHive = "HKEY_LOCAL_MACHINE";
+
+        /// <summary>
+        /// Software\Torritix Inc.\TorritixCommandSuiteSCCMUtility
+        /// </summary>
+        private static string LocalMachineKey
+        {
+            get { return string.Join(@"\", Resources.Registry_BaseVendorHive, Resources.Registry_BaseVendorKey, Resources.Registry_ProductName); }
+        }
+
         public static T GetValue<T>(RegSettingType type, string valName, T valueNotFound)
         {
             switch (type)
@@ -19,6 +29,9 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                     return GetValue(Resources.Registry_BaseVendorHive, Resources.Registry_BaseVendorKey, valName, valueNotFound);
                 case RegSettingType.UserSetting:
                     return GetValue(Resources.Registry_UserDataHive, Resources.Registry_UserDataKey, valName, valueNotFound);
+                case RegSettingType.LocalMachine:
+                case RegSettingType.PluginEncEnabled:
+                    return GetValue(LocalMachineHive, LocalMachineKey, valName, valueNotFound);
                 default:
                     throw new NotImplementedException(type.ToString() + " has not been implemented yet.");
             }
@@ -67,6 +80,10 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                     break;
                 case RegSettingType.UserSetting:
                     SetValue(Resources.Registry_UserDataHive, Resources.Registry_UserDataKey, valName, value);
+                    break;
+                case RegSettingType.LocalMachine:
+                case RegSettingType.PluginEncEnabled:
+                    SetValue(LocalMachineHive, LocalMachineKey, valName, value);
                     break;
                 default:
                     throw new NotImplementedException(type.ToString() + " has not been implemented yet.");

@@ -5,7 +5,7 @@ using Microsoft.ConfigurationManagement.IntegrationDevelopmentKit;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using static Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.SccmObjectInstaller;
-using Torritix.CommonFramework.Logging;
+using Torritix.CommandIntegrationSuite.OsdTaskSequence;
 using Ionic.Zip;
 
 namespace Torritix.CommandIntegrationSuite.SccmUtils

@@ -1,0 +1,125 @@
+// Stand-in for SQL Server Compact (System.Data.SqlServerCe), an engine that can't be had here: a
+// connection to a store file that hands on to SQLite (Mono.Data.Sqlite). SqlCeConnection is what
+// callers open; LINQ to SQL must be given its Store instead (IServiceProvider, DbConnection), because
+// LINQ to SQL switches to its own SQL CE path for a connection of that type name.
+using System.Data.Common;
+using Mono.Data.Sqlite;
+
+namespace System.Data.SqlServerCe
+{
+    public class SqlCeConnection : DbConnection, IServiceProvider
+    {
+        public SqlCeStoreConnection Store { get; }
+
+        public SqlCeConnection() : this(string.Empty)
+        {
+        }
+
+        public SqlCeConnection(string connectionString)
+        {
+            Store = new SqlCeStoreConnection(connectionString);
+        }
+
+        public object GetService(Type serviceType)
+        {
+            return serviceType == typeof(DbConnection) ? Store : null;
+        }
+
+        public override string ConnectionString { get { return Store.ConnectionString; } set { Store.ConnectionString = value; } }
+        public override string Database { get { return Store.Database; } }
+        public override string DataSource { get { return Store.DataSource; } }
+        public override string ServerVersion { get { return Store.ServerVersion; } }
+        public override ConnectionState State { get { return Store.State; } }
+        public override void ChangeDatabase(string databaseName) { Store.ChangeDatabase(databaseName); }
+        public override void Close() { Store.Close(); }
+        public override void Open() { Store.Open(); }
+        protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) { return Store.BeginTransaction(isolationLevel); }
+        protected override DbCommand CreateDbCommand() { return Store.CreateCommand(); }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Store.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>
+    /// The store file as SQLite. It takes "Data Source" from the SQL CE connection string and runs the
+    /// SQL Server forms that SQL CE and LINQ to SQL use in SQLite's terms (SqlCeStoreCommand).
+    /// </summary>
+    public class SqlCeStoreConnection : DbConnection
+    {
+        private string _connectionString;
+        internal readonly SqliteConnection Inner = new SqliteConnection();
+
+        public SqlCeStoreConnection(string connectionString)
+        {
+            ConnectionString = connectionString;
+        }
+
+        public override string ConnectionString
+        {
+            get { return _connectionString; }
+            set
+            {
+                _connectionString = value;
+                DbConnectionStringBuilder builder = new DbConnectionStringBuilder { ConnectionString = value };
+                object dataSource;
+                Inner.ConnectionString = builder.TryGetValue("Data Source", out dataSource) ? "Data Source=" + dataSource : string.Empty;
+            }
+        }
+
+        public override string Database { get { return Inner.Database; } }
+        public override string DataSource { get { return Inner.DataSource; } }
+        /// <summary>
+        /// A SQL Server 2008 version, so that LINQ to SQL writes the forms SqlCeStoreCommand knows.
+        /// </summary>
+        public override string ServerVersion { get { return "10.00.0000"; } }
+        public override ConnectionState State { get { return Inner.State; } }
+        public override void ChangeDatabase(string databaseName) { Inner.ChangeDatabase(databaseName); }
+        public override void Close() { Inner.Close(); }
+        public override void Open() { Inner.Open(); }
+
+        protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+        {
+            return new SqlCeStoreTransaction(this, Inner.BeginTransaction());
+        }
+
+        protected override DbCommand CreateDbCommand()
+        {
+            return new SqlCeStoreCommand { Connection = this };
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Inner.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    public class SqlCeStoreTransaction : DbTransaction
+    {
+        private readonly SqlCeStoreConnection _connection;
+        internal readonly SqliteTransaction Inner;
+
+        internal SqlCeStoreTransaction(SqlCeStoreConnection connection, SqliteTransaction inner)
+        {
+            _connection = connection;
+            Inner = inner;
+        }
+
+        protected override DbConnection DbConnection { get { return _connection; } }
+        public override IsolationLevel IsolationLevel { get { return Inner.IsolationLevel; } }
+        public override void Commit() { Inner.Commit(); }
+        public override void Rollback() { Inner.Rollback(); }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Inner.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+}
