@@ -93,7 +93,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
          }
          string packageLocation = IntegrationKitUtilities.GetROStringProperty(package, "PkgSourcePath");
 
-         string ErrorCodesXMLPath = Path.Combine(packageLocation, Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.DellCCTKErrorCodesFileName);
+         string ErrorCodesXMLPath = Path.Combine(packageLocation, Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.TorritixCCTKErrorCodesFileName);
          Log.Debug("CreateTaskSequenceDialog_ExtensionsUtils GetErrorCodesXMLPath returning " + ErrorCodesXMLPath);
          return ErrorCodesXMLPath;
       }

@@ -47,7 +47,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence.Dialogs
          // textBoxFormHeader
          // 
          resources.ApplyResources(this.textBoxFormHeader, "textBoxFormHeader");
-         this.textBoxFormHeader.TextChanged += new System.EventHandler(this.textBoxFormHeader_TextChanged);
+         this.textBoxFormHeader.Click += new System.EventHandler(this.textBoxFormHeader_TextChanged);
          // 
          // buttonOK
          // 

@@ -87,10 +87,10 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence.Dialogs
          this.InitializeTraceLog(this.BaseRegistryKey64, Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.LogFileName);
          this.OemName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.OEMName;
          this.OemShortName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.OEMShortName;
-         this.TaskStepName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.DellClientDeploymentCustomAction;
+         this.TaskStepName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.TorritixClientDeploymentCustomAction;
          this.DeploymentWmiClassName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.DeploymentWmiClassName;
          this.RebootWmiClassName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.RebootWmiClassName;
-         this.overrideClass = "Microsoft.ConfigurationManagement.OemDeployment.Dell.Client.DellCreateTaskSequenceDialog_Extension,ClientDeployment";
+         this.overrideClass = "Torritix.CommandIntegrationSuite.OsdTaskSequence.Dialogs.TaskSequenceForm,Torritix.CommandIntegrationSuite.OsdTaskSequence";
          AssignProperties();
       }
 

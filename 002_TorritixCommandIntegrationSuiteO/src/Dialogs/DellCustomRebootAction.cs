@@ -35,7 +35,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence.Dialogs
          this.BaseRegistryKey64 = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.Registry_BaseVendorRegKey64bit;
          this.OemName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.OEMName;
          this.OemShortName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.OEMShortName;
-         this.TaskStepName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.DefaultDisplay_DellCustomRebootAction_Extension;
+         this.TaskStepName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.DefaultDisplay_TorritixCustomRebootAction_Extension;
          this.DeploymentWmiClassName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.DeploymentWmiClassName;
          this.RebootWmiClassName = Torritix.CommandIntegrationSuite.OsdTaskSequence.Properties.Resources.RebootWmiClassName;
       }

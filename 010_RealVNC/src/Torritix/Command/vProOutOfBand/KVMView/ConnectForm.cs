@@ -983,8 +983,11 @@ namespace Torritix.Command.vProOutOfBand.KVMView
         }
         private void ConnectForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Dispose of the font when the form is closed.
-            this.Font.Dispose();
+            // Dispose of the form's own font when the form is closed; the shared default font stays.
+            if (this.Font != Control.DefaultFont)
+            {
+                this.Font.Dispose();
+            }
         }
         public void HideOptions()
         {

@@ -1817,7 +1817,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                 result = IMRLibSDK.IMR_IDEROpenTCPSessionEx(this._clientId, ref sessionParams, ref beforeOpenSessionTimeout, imageFile, altImageFile);
                 // Only a failed open aborts the flow. The results of the later device-state and
                 // statistics calls are not checked.
-                if (result != IMRLibSDK.IMRResult.IMR_SUCCESS)
+                if (result != IMRLibSDK.IMRResult.IMR_RES_OK)
                 {
                     throw new ApplicationException(Resources.IDER_ERROR);
                 }
