@@ -79,7 +79,18 @@ namespace System.Data.SqlServerCe
         public override ConnectionState State { get { return Inner.State; } }
         public override void ChangeDatabase(string databaseName) { Inner.ChangeDatabase(databaseName); }
         public override void Close() { Inner.Close(); }
-        public override void Open() { Inner.Open(); }
+
+        /// <summary>
+        /// SQL CE lets one connection write while another reads; SQLite does in WAL mode.
+        /// </summary>
+        public override void Open()
+        {
+            Inner.Open();
+            using (SqliteCommand command = new SqliteCommand("PRAGMA journal_mode=WAL", Inner))
+            {
+                command.ExecuteNonQuery();
+            }
+        }
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {

@@ -1313,7 +1313,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
         {
             try
             {
-                process1.StartInfo.FileName = "\"" + Assembly.GetExecutingAssembly().Location + "\"";
+                process1.StartInfo.FileName = Assembly.GetExecutingAssembly().Location;
 
                 process1.StartInfo.Arguments = "-winrm";
                 process1.Start();

@@ -124,10 +124,12 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                 }
                 doc.LoadXml(rawXML);
                 var node = (XmlElement)doc.DocumentElement.SelectSingleNode("add[@name=\"" + db + "\"]");
-                if (node != null)
+                // Mono hands back the raw XML still protected: its entry holds the plain value.
+                ConnectionStringSettings entry = connStringsSection.ConnectionStrings[db];
+                if (node != null || entry != null)
                 {
                     string[] delimiters = { ",user=", ",pass=" };
-                    string[] creds = node.GetAttribute("connectionString").Split(
+                    string[] creds = (node != null ? node.GetAttribute("connectionString") : entry.ConnectionString).Split(
                             delimiters, StringSplitOptions.RemoveEmptyEntries);
                     if (creds.Length > 1)
                     {
@@ -182,6 +184,9 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             {
                 string strXML = GetConnectionString(connStringsSection.SectionInformation.GetRawXml(), db, user, password);
                 connStringsSection.SectionInformation.SetRawXml(strXML);
+                // Mono saves the entries, not the raw XML: the entry is set as well.
+                connStringsSection.ConnectionStrings.Remove(db);
+                connStringsSection.ConnectionStrings.Add(new ConnectionStringSettings(db, ",user=" + user + ",pass=" + password));
                 connStringsSection.SectionInformation.ProtectSection("DataProtectionConfigurationProvider");
                 connStringsSection.SectionInformation.ForceSave = true;
                 config.Save(ConfigurationSaveMode.Full);
