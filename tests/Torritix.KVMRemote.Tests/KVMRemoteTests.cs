@@ -254,6 +254,26 @@ namespace Torritix.KVMRemote.Tests
         }
 
         [Fact]
+        public void K10_SetUserStoresTheCredentialsProtectedAndNoUiUsesThem()
+        {
+            using (var session = new KVMViewSession())
+            {
+                string app = Path.Combine(session.Home, "app");                            // a config of its own
+                Directory.CreateDirectory(app);
+                foreach (string file in Directory.GetFiles(KVMViewSession.AppDir))
+                    File.Copy(file, Path.Combine(app, Path.GetFileName(file)));
+                Assert.True(session.StartKVMView("-setuser " + User + " " + Pass, app).WaitForExit(60000));
+                Assert.DoesNotContain(Pass, File.ReadAllText(Path.Combine(app, "KVMView.exe.config")));
+
+                var device = new Device(session);
+                var kvmview = session.StartKVMView("-noui -host 127.0.0.1", app);
+                Assert.True(kvmview.WaitForExit(60000));
+                Assert.Equal(0, kvmview.ExitCode);
+                Assert.Equal("2", device.State("CIM_KVMRedirectionSAP", "EnabledState"));
+            }
+        }
+
+        [Fact]
         public void EnableKvmTriesThreeTimesAndTellsOnlyAfterTheLast()
         {
             using (var session = new KVMViewSession())
