@@ -990,7 +990,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                     // ReleaseID. For example, "abc\R123\x\y.inf" with ReleaseID "R123" gives
                     // "abc\R123". If the ID does not occur, IndexOf returns -1 and the substring
                     // is just the ID's length worth of leading characters.
-                    string srcPath = targetOSNode.ChildNodes[0].Attributes["SrcPath"].Value;
+                    string srcPath = targetOSNode.ChildNodes[0].Attributes["SrcPath"].Value.Replace('\\', Path.DirectorySeparatorChar);
                     string idInPath = srcPath.Substring(0, srcPath.IndexOf(targetOSNode.Attributes["ReleaseID"].Value) + targetOSNode.Attributes["ReleaseID"].Value.Length);
                     // Duplicates are skipped.
                     if (!driverPackage.PackageRootPaths.Contains(idInPath))
@@ -1447,7 +1447,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                         // The first catalog name.
                         catFileName = result.Groups["catfile"].Value;
                         // The catalog is looked for beside the INF.
-                        var catFilePath = Path.GetDirectoryName(driver) + Path.DirectorySeparatorChar + catFileName;
+                        var catFilePath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(driver)), catFileName);
                         // The first match may name a catalog that is absent, for example one meant
                         // for a different decoration. Every match is then tried, and the first
                         // catalog present beside the INF is used.
@@ -1458,7 +1458,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                             foreach(Match m in mc)
                             {
                                 catFileName = m.Groups["catfile"].Value;
-                                catFilePath = Path.GetDirectoryName(driver) + Path.DirectorySeparatorChar + catFileName;
+                                catFilePath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(driver)), catFileName);
                                 // Stops at the first catalog found.
                                 if (File.Exists(catFilePath))
                                     break;
@@ -1902,7 +1902,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
             // If no file under ExtractedPath ends with this relative path, GetInfFilePath returns
             // null. Path.GetDirectoryName then returns null, and the DriverPath element is written
             // empty.
-            string infPath = Path.GetDirectoryName(GetInfFilePath(infFileName, cabInformation));
+            string infPath = Path.GetDirectoryName(GetInfFilePath(infFileName, cabInformation) is string infFile ? Path.GetFullPath(infFile) : null);
 
             // The package ID is substituted last.
             string infXml = INF_XML_TEMPLATE;
@@ -1964,7 +1964,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                                  CATEGORIES_XML_TEMPLATE.Replace("%CATEGORY_NAME%", "DRIVER");
 
             // GetInfFilePath is reused because it matches any file name, not only INF files.
-            string oemPath = Path.GetDirectoryName(GetInfFilePath(oemFileName, cabinformation));
+            string oemPath = Path.GetDirectoryName(GetInfFilePath(oemFileName, cabinformation) is string oemFile ? Path.GetFullPath(oemFile) : null);
 
             // The package ID is substituted last.
             string oemXml = OEM_XML_TEMPLATE;
