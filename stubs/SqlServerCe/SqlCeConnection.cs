@@ -66,7 +66,8 @@ namespace System.Data.SqlServerCe
                 _connectionString = value;
                 DbConnectionStringBuilder builder = new DbConnectionStringBuilder { ConnectionString = value };
                 object dataSource;
-                Inner.ConnectionString = builder.TryGetValue("Data Source", out dataSource) ? "Data Source=" + dataSource : string.Empty;
+                // SQL CE lets one connection write while another reads; SQLite does so in WAL mode.
+                Inner.ConnectionString = builder.TryGetValue("Data Source", out dataSource) ? "Data Source=" + dataSource + ";Journal Mode=WAL" : string.Empty;
             }
         }
 
@@ -79,18 +80,7 @@ namespace System.Data.SqlServerCe
         public override ConnectionState State { get { return Inner.State; } }
         public override void ChangeDatabase(string databaseName) { Inner.ChangeDatabase(databaseName); }
         public override void Close() { Inner.Close(); }
-
-        /// <summary>
-        /// SQL CE lets one connection write while another reads; SQLite does in WAL mode.
-        /// </summary>
-        public override void Open()
-        {
-            Inner.Open();
-            using (SqliteCommand command = new SqliteCommand("PRAGMA journal_mode=WAL", Inner))
-            {
-                command.ExecuteNonQuery();
-            }
-        }
+        public override void Open() { Inner.Open(); }
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {

@@ -11,7 +11,8 @@ using Xunit;
 namespace Torritix.OutOfBand.Tests
 {
     /// <summary>
-    /// Points Mono's file registry at a folder of this test run, before the first registry access.
+    /// Points Mono's file registry at a folder of this test run beside the tests, before the first
+    /// registry access.
     /// </summary>
     internal static class TestRegistry
     {
@@ -19,10 +20,11 @@ namespace Torritix.OutOfBand.Tests
 
         private static string Init()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "oob-tests-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oob-test-data");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(folder, "registry"));
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
             return folder;
         }
 
