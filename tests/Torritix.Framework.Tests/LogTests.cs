@@ -19,6 +19,8 @@ namespace Torritix.Framework.Tests
                 Log.Write(LogLevelEnum.ERROR, "Test", "error line");
                 Log.Write(LogLevelEnum.INFO, "info line");
                 Log.Write(LogLevelEnum.Information, "Test", "information {0}", 7);
+                Log.Write(LogLevelEnum.Error, "usb: {0} size: {1}", "D:", 8);             // the format came in as prefix
+                Log.Write(LogLevelEnum.Error, "done: {0}", true.ToString());
                 Log.Write(LogLevelEnum.Verbose, "Test", "verbose line");
                 Log.Write(LogLevelEnum.DEBUG, "debug line");
                 Log.LogLevel = LogLevelEnum.Trace;
@@ -28,6 +30,8 @@ namespace Torritix.Framework.Tests
                 Assert.Contains("Test: error line", text);
                 Assert.Contains("info line", text);
                 Assert.Contains("Test: information 7", text);
+                Assert.Contains("usb: D: size: 8", text);
+                Assert.Contains("done: True", text);
                 Assert.DoesNotContain("verbose line", text);
                 Assert.DoesNotContain("debug line", text);
                 Assert.Contains("trace line", text);

@@ -634,14 +634,14 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
             {
                 dc.ExecuteCommand("insert into Torritix_OOBTaskList(CategoryID,Task,Description,Status,Client,Selected,ScheduledTime) " +
                               "values({0},{1},{2},{3},{4},{5},{6}) "
-                                                                   , cl.CategoryID, cl.Task, cl.Description, cl.Status, cl.CategoryID, cl.Selected, cl.ScheduledTime);
+                                                                   , cl.CategoryID, cl.Task, cl.Description, cl.Status, cl.Client, cl.Selected, cl.ScheduledTime);
             }
             else
             {
                   dc.ExecuteCommand("update Torritix_OOBTaskList"+
                                     " set Task={1},Description={2},Status={3},Client={4},Selected={5},ScheduledTime={6}" +
                                     " where CategoryID={0} "
-                                    , cl.CategoryID, cl.Task, cl.Description, cl.Status, cl.CategoryID, cl.Selected, cl.ScheduledTime);
+                                    , cl.CategoryID, cl.Task, cl.Description, cl.Status, cl.Client, cl.Selected, cl.ScheduledTime);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace Torritix.CommonFramework.Logging
 {
@@ -67,7 +68,11 @@ namespace Torritix.CommonFramework.Logging
 
         public static void Write(LogLevelEnum level, string prefix, string format, params object[] args)
         {
-            Write(level, prefix, string.Format(format, args));
+            // A prefix that holds {0} is the format, and all that follows it are its arguments.
+            if (prefix != null && prefix.Contains("{0}"))
+                Write(level, string.Empty, string.Format(prefix, new object[] { format }.Concat(args).ToArray()));
+            else
+                Write(level, prefix, string.Format(format, args));
         }
 
         private static void WriteLine(string line)
