@@ -1,6 +1,6 @@
-namespace Torritix.CommandIntegrationSuite.SystemDriverLibraryImport.Dialogs
+namespace Torritix.CommandIntegrationSuite.SccmUtils
 {
-    partial class ImportCabResultsForm
+    partial class ProgressResultsForm
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -80,7 +80,7 @@ namespace Torritix.CommandIntegrationSuite.SystemDriverLibraryImport.Dialogs
             this.backgroundWorker.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.backgroundWorker_ProgressChanged);
             this.backgroundWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorker_RunWorkerCompleted);
             // 
-            // ImportCabResultsForm
+            // ProgressResultsForm
             // 
             this.AcceptButton = this.buttonClose;
             this.ClientSize = new System.Drawing.Size(496, 365);
@@ -91,10 +91,9 @@ namespace Torritix.CommandIntegrationSuite.SystemDriverLibraryImport.Dialogs
             this.Controls.Add(this.labelDetails);
             this.Controls.Add(this.textBoxDetails);
             this.Controls.Add(this.buttonClose);
-            this.Name = "ImportCabResultsForm";
+            this.Name = "ProgressResultsForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = "Torritix Command | Deploy (System) Driver Library Import Results";
-            this.Shown += new System.EventHandler(this.ImportCabResultsForm_Shown);
+            this.Shown += new System.EventHandler(this.ProgressResultsForm_Shown);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -104,7 +103,7 @@ namespace Torritix.CommandIntegrationSuite.SystemDriverLibraryImport.Dialogs
         private System.Windows.Forms.ProgressBar progressBar;
         private System.Windows.Forms.Label labelDetails;
         private System.Windows.Forms.TextBox textBoxDetails;
-        private System.Windows.Forms.Button buttonClose;
+        protected System.Windows.Forms.Button buttonClose;
         private System.ComponentModel.BackgroundWorker backgroundWorker;
     }
 }
