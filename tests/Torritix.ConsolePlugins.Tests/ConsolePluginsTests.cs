@@ -71,13 +71,13 @@ namespace Torritix.ConsolePlugins.Tests
         /// <summary>A driver library for one model and architecture with one signed network driver.</summary>
         private string MakeDriverLibrary()
         {
-            return MakeCab("Latitude7480-A07.cab", @"<Catalog Version='A07' ReleaseID='LAT07'>
-  <System Model='Latitude7480' SystemID='07A8'>
+            return MakeCab("Meridian7480-A07.cab", @"<Catalog Version='A07' ReleaseID='LAT07'>
+  <System Model='Meridian7480' SystemID='07A8'>
     <OS Type='win10' Name='Windows 10' MajorVersion='10' MinorVersion='0' Arch='x64'>
-      <Release ReleaseID='R1' Name='Network adapter' Version='1.0.0'><File SrcPath='Latitude7480\win10\x64\network\R1\net.inf' /></Release>
+      <Release ReleaseID='R1' Name='Network adapter' Version='1.0.0'><File SrcPath='Meridian7480\win10\x64\network\R1\net.inf' /></Release>
     </OS>
   </System>
-</Catalog>", "Latitude7480/win10/x64/network/R1/net.inf", "[Version]\r\nClass=Net\r\nCatalogFile=net.cat\r\n", "Latitude7480/win10/x64/network/R1/net.cat", "cat");
+</Catalog>", "Meridian7480/win10/x64/network/R1/net.inf", "[Version]\r\nClass=Net\r\nCatalogFile=net.cat\r\n", "Meridian7480/win10/x64/network/R1/net.cat", "cat");
         }
 
         /// <summary>A monitoring-agent update package: an exe that is a zip holding package.xml.</summary>
@@ -118,7 +118,7 @@ namespace Torritix.ConsolePlugins.Tests
                 Assert.Equal(Share + @"\OSD\lib\Drivers", Field<TextBox>(form, "textBoxPackageSource").Text);
                 // What Browse... does with the chosen file.
                 Field<TextBox>(form, "textBoxCabFile").Text = cab;
-                Assert.Equal("Latitude7480", Field<ComboBox>(form, "cbSelectModel").Text);
+                Assert.Equal("Meridian7480", Field<ComboBox>(form, "cbSelectModel").Text);
                 Assert.Equal(new object[] { "x64" }, Field<CheckedListBox>(form, "checkedListBoxArchitecture").CheckedItems.Cast<object>());
                 Field<CheckedListBox>(form, "checkedListDistributionPoints").SetItemChecked(0, true);
                 Field<Button>(form, "buttonOK").PerformClick();
@@ -126,12 +126,12 @@ namespace Torritix.ConsolePlugins.Tests
 
             Assert.Empty(Messages);
             SiteRow package = _site.Of("SMS_DriverPackage").Single();
-            Assert.Equal("Latitude7480-Windows 10-x64-A07", package["Name"]);
+            Assert.Equal("Meridian7480-Windows 10-x64-A07", package["Name"]);
             SiteRow driver = _site.Of("SMS_Driver").Single();
             Assert.Equal(new[] { "net.inf", package["PackageID"] }, new[] { driver["DriverINFFile"], driver["PackageIDs"] });
-            Assert.Equal(new[] { "LATITUDE7480", "WIN10", "X64", "A07", "DRIVER" }, _site.Of("SMS_CategoryInstance").Select(c => c["LocalizedCategoryInstanceName"]));
+            Assert.Equal(new[] { "MERIDIAN7480", "WIN10", "X64", "A07", "DRIVER" }, _site.Of("SMS_CategoryInstance").Select(c => c["LocalizedCategoryInstanceName"]));
             Assert.Equal(package["PackageID"], _site.Of("SMS_DistributionPoint").Single()["PackageID"]);
-            Assert.True(File.Exists(Share + @"\OSD\lib\Drivers\Latitude7480-A07\Latitude7480\win10\x64\network\R1\net.inf"));
+            Assert.True(File.Exists(Share + @"\OSD\lib\Drivers\Meridian7480-A07\Meridian7480\win10\x64\network\R1\net.inf"));
             Assert.Contains("Driver Package successfully created.", Results);
             Assert.Contains("DP1", Results);
         }

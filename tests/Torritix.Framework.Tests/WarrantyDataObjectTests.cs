@@ -16,7 +16,7 @@ namespace Torritix.Framework.Tests
         {
             var warranty = new WarrantyObject
             {
-                ServiceTag = "ABC1234", SystemID = null, Region = "EMEA", SystemType = "Latitude", SystemModel = "E7450",
+                ServiceTag = "ABC1234", SystemID = null, Region = "EMEA", SystemType = "Meridian", SystemModel = "M7450",
                 SystemShipDate = new DateTime(2015, 3, 4),
                 Entitlements = new List<EntitlementObject>
                 {
@@ -30,7 +30,7 @@ namespace Torritix.Framework.Tests
             var doc = new XmlDocument();
             doc.LoadXml(warranty.ToXML());
             Assert.Equal("ABC1234", doc.SelectSingleNode("/Asset/ServiceTag").InnerText);
-            Assert.Equal("Latitude", doc.SelectSingleNode("/Asset/LOB").InnerText);
+            Assert.Equal("Meridian", doc.SelectSingleNode("/Asset/LOB").InnerText);
             Assert.Equal("", doc.SelectSingleNode("/Asset/SystemID").InnerXml);
             Assert.Equal(2, doc.SelectNodes("/Asset/Entitlement").Count);
             Assert.Equal("Active", doc.SelectSingleNode("/Asset/Entitlement[2]/EntitlementType").InnerText);
@@ -51,7 +51,7 @@ namespace Torritix.Framework.Tests
                 Assert.Contains("schemaVersion=\"1.0\"", File.ReadAllText(path));
                 var loaded = XmlSerialized.Load<WarrantyReportXml>(path);
                 Assert.Equal("ABC1234", loaded.WarrantyList[0].ServiceTag);
-                Assert.Equal("Latitude", loaded.WarrantyList[0].SystemType);
+                Assert.Equal("Meridian", loaded.WarrantyList[0].SystemType);
                 Assert.Equal(TypeOfEntitlement.Active, loaded.WarrantyList[0].Entitlements[1].Entitlement);
                 Assert.Equal(new DateTime(2018, 3, 4), loaded.WarrantyList[0].Entitlements[0].EndDate);
             }

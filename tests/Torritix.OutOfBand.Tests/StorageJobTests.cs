@@ -217,7 +217,7 @@ namespace Torritix.OutOfBand.Tests
             var discovered = storage.GetDiscoveredSystems().ToList();
             Assert.Equal("12.0.20", discovered.Single(d => d.HostName == "pc1.example.com").AmtVersion);
 
-            Assert.True(storage.SetSystemInfo(new SystemInfo(new Client("pc1.example.com")) { ServiceTag = "ST1", MachineModel = "Latitude", OsVersion = "Win10", MachineType = MachineType.Notebook }));
+            Assert.True(storage.SetSystemInfo(new SystemInfo(new Client("pc1.example.com")) { ServiceTag = "ST1", MachineModel = "Meridian", OsVersion = "Win10", MachineType = MachineType.Notebook }));
             SystemInfo info = storage.GetSystemInfo("pc1.example.com");
             Assert.Equal("ST1", info.ServiceTag);
             Assert.Equal(MachineType.Notebook, info.MachineType);

@@ -179,8 +179,8 @@ namespace Torritix.SccmUtils.Tests
         [Fact]
         public void IsSystemCabRefusesWinPECabinetsAndGetCabInformationReadsTheManifest()
         {
-            string library = MakeCab("Latitude-A07.cab", @"<Catalog Version='A07' ReleaseID='LAT07'>
-  <System Model='Latitude 7480' SystemID='07A8'>
+            string library = MakeCab("Meridian-A07.cab", @"<Catalog Version='A07' ReleaseID='LAT07'>
+  <System Model='Meridian 7480' SystemID='07A8'>
     <OS Type='win10' Name='Windows 10' MajorVersion='10' MinorVersion='0' Arch='x64'>
       <Release ReleaseID='R1'><File SrcPath='7480\win10\x64\net\R1\net.inf' /></Release>
     </OS>
@@ -192,10 +192,10 @@ namespace Torritix.SccmUtils.Tests
             Assert.False(new CabUtils(_connection).IsSystemCAB(MakeCab("WinPE-A05.cab", WinPEManifest)));
             CabUtils utils = new CabUtils(_connection);
             CabInformation info = utils.GetCabInformation(library);
-            Assert.Equal(new[] { "A07", "LAT07", "Latitude 7480", "Latitude 7480" }, new[] { info.Version, info.ReleaseID, info.Model, info.Platform });
-            Assert.Equal(Path.Combine(@"\\tmp\SMS_" + _site.SiteCode + @"\XmlStorage/Extensions/bin/Deployment/OS/Drivers", "Latitude-A07"), info.ExtractedPath);
+            Assert.Equal(new[] { "A07", "LAT07", "Meridian 7480", "Meridian 7480" }, new[] { info.Version, info.ReleaseID, info.Model, info.Platform });
+            Assert.Equal(Path.Combine(@"\\tmp\SMS_" + _site.SiteCode + @"\XmlStorage/Extensions/bin/Deployment/OS/Drivers", "Meridian-A07"), info.ExtractedPath);
             Assert.Equal(new[] { "x64", "x86" }, utils.GetSupportedArchitectures(info));
-            Assert.All(info.CabDriverInformationList, d => Assert.Equal(new object[] { "win10", "Windows 10", new Version(10, 0), "07A8", "Latitude 7480" }, new object[] { d.OSType, d.OSName, d.OSVersion, d.SystemId, d.SystemModelName }));
+            Assert.All(info.CabDriverInformationList, d => Assert.Equal(new object[] { "win10", "Windows 10", new Version(10, 0), "07A8", "Meridian 7480" }, new object[] { d.OSType, d.OSName, d.OSVersion, d.SystemId, d.SystemModelName }));
         }
     }
 }
