@@ -194,10 +194,6 @@ public class SqlServerStub
                             }
                         }
                     }
-                    else
-                    {
-                        rows = Math.Max(reader.RecordsAffected, 0);
-                    }
                     Done(writer, 0x10, rows);
                 }
             }

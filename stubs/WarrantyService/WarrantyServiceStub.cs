@@ -59,18 +59,16 @@ public class WarrantyServiceStub
     {
         XElement body;
         int status = 200;
-        XElement request = XDocument.Load(context.Request.InputStream).Descendants(Ns + "GetAssetInformation").FirstOrDefault();
-        if (request == null || Interlocked.Decrement(ref _callsToFail) >= 0)
+        string[] tags = ((string)XDocument.Load(context.Request.InputStream).Descendants(Ns + "serviceTags").Single()).Split(',');
+        if (Interlocked.Decrement(ref _callsToFail) >= 0)
         {
             status = 500;
-            body = new XElement(Soap + "Fault", new XElement("faultcode", "soap:Server"),
-                new XElement("faultstring", request == null ? "Unknown operation" : "Service unavailable"));
+            body = new XElement(Soap + "Fault", new XElement("faultcode", "soap:Server"), new XElement("faultstring", "Service unavailable"));
         }
         else
         {
-            string[] tags = ((string)request.Element(Ns + "serviceTags") ?? "").Split(',').Select(t => t.Trim().ToUpperInvariant()).ToArray();
             body = new XElement(Ns + "GetAssetInformationResponse", new XElement(Ns + "GetAssetInformationResult",
-                _assets.Where(a => tags.Contains(((string)a.Element(Ns + "AssetHeaderData").Element(Ns + "ServiceTag")).ToUpperInvariant()))));
+                _assets.Where(a => tags.Contains((string)a.Element(Ns + "AssetHeaderData").Element(Ns + "ServiceTag")))));
         }
         byte[] answer = Encoding.UTF8.GetBytes(new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap),
             new XElement(Soap + "Body", body)).ToString(SaveOptions.DisableFormatting));

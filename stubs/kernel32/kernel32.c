@@ -1,7 +1,7 @@
 /*
  * Stand-in for kernel32.dll's console mode calls (GetStdHandle, GetConsoleMode, SetConsoleMode) that
  * EvvaTia's ConsoleTools makes to hide a typed password. On Linux the echo flag of the console mode is
- * the terminal's ECHO flag (termios); line input stays as it is. Without a terminal (piped input)
+ * the terminal's ECHO flag (termios); the other flags stay as they are. Without a terminal (piped input)
  * the mode calls fail, as they do on Windows. Mono loads it in kernel32's place through the dllmap in
  * EvvaTia.exe.config; 007_EvvaTia's build compiles it.
  */
@@ -10,13 +10,11 @@
 #include <unistd.h>
 
 #define STD_INPUT_HANDLE ((uint32_t)-10)
-#define STD_OUTPUT_HANDLE ((uint32_t)-11)
-#define ENABLE_LINE_INPUT 0x0002
 #define ENABLE_ECHO_INPUT 0x0004
 
 intptr_t GetStdHandle(uint32_t handle)
 {
-    return handle == STD_INPUT_HANDLE ? STDIN_FILENO : handle == STD_OUTPUT_HANDLE ? STDOUT_FILENO : STDERR_FILENO;
+    return handle == STD_INPUT_HANDLE ? STDIN_FILENO : -1;
 }
 
 int GetConsoleMode(intptr_t handle, uint32_t *mode)
@@ -25,7 +23,7 @@ int GetConsoleMode(intptr_t handle, uint32_t *mode)
     *mode = 0;
     if (tcgetattr((int)handle, &t) != 0)
         return 0;
-    *mode = ((t.c_lflag & ICANON) ? ENABLE_LINE_INPUT : 0) | ((t.c_lflag & ECHO) ? ENABLE_ECHO_INPUT : 0);
+    *mode = (t.c_lflag & ECHO) ? ENABLE_ECHO_INPUT : 0;
     return 1;
 }
 

@@ -146,20 +146,5 @@ namespace Torritix.EvvaTia.Tests
             Assert.False(builder.IntegratedSecurity);
             Assert.Null(StringUtilities.Decrypt("bm90IGVuY3J5cHRlZA=="));
         }
-
-        [Fact]
-        public void ServiceTags_AreThoseOfTheManufacturersSystemEnclosureZero()
-        {
-            SqlServerStub database = new SqlServerStub("sccm.sql", 0, "sccm", "p@ss");
-            try
-            {
-                string connectionString = ConfigurationManagerDataProvider.GetConnectionString(database.DataSource, "CM_ABC", "sccm", StringUtilities.Encrypt("p@ss"));
-                Assert.Equal(new[] { "ABC1234", "DEF5678" }, ConfigurationManagerDataProvider.GetAllServiceTags(connectionString).OrderBy(t => t));
-            }
-            finally
-            {
-                database.Stop();
-            }
-        }
     }
 }

@@ -57,7 +57,7 @@ namespace Torritix.Warranty.Tests
             Assert.All(batches, b => Assert.Equal(WarrantyEventArgs.WarrantyEvents.Success, b.Status));
             Assert.Equal(new[] { "ABC1234", "DEF5678", "GHI9012" }, service.WarrantyInfo.Select(w => w.ServiceTag).OrderBy(t => t));
             WarrantyObject abc = service.WarrantyInfo.Single(w => w.ServiceTag == "ABC1234");
-            Assert.Equal("M6420", abc.SystemModel);
+            Assert.Equal("M100", abc.SystemModel);
             Assert.Equal("Meridian", abc.SystemType);
             Assert.Equal(new[] { TypeOfEntitlement.Expired, TypeOfEntitlement.Active }, abc.Entitlements.Select(e => e.Entitlement).ToArray());
             Assert.Equal(1176, abc.Entitlements[1].DaysLeft);

@@ -16,16 +16,13 @@ namespace Torritix.Command.Warranty.Service
         {
             WarrantyObject warranty = new WarrantyObject();
             AssetHeaderData header = asset.AssetHeaderData;
-            if (header != null)
-            {
-                warranty.ServiceTag = header.ServiceTag;
-                warranty.SystemID = header.SystemID;
-                warranty.Buid = header.Buid;
-                warranty.Region = header.Region;
-                warranty.SystemType = header.SystemType;
-                warranty.SystemModel = header.SystemModel;
-                warranty.SystemShipDate = header.SystemShipDate;
-            }
+            warranty.ServiceTag = header.ServiceTag;
+            warranty.SystemID = header.SystemID;
+            warranty.Buid = header.Buid;
+            warranty.Region = header.Region;
+            warranty.SystemType = header.SystemType;
+            warranty.SystemModel = header.SystemModel;
+            warranty.SystemShipDate = header.SystemShipDate;
             warranty.LastUpdated = timestamp;
             warranty.Entitlements = new List<EntitlementObject>();
             if (asset.Entitlements != null)

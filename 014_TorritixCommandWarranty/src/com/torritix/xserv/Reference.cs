@@ -1,9 +1,4 @@
 namespace Torritix.Command.Warranty.com.torritix.xserv {
-    using System;
-    using System.ComponentModel;
-    using System.Web.Services;
-    using System.Web.Services.Protocols;
-    using System.Xml.Serialization;
     
     
     /// <summary>
@@ -74,20 +69,6 @@ namespace Torritix.Command.Warranty.com.torritix.xserv {
         public EntitlementType EntitlementType { get; set; }
     }
     
-    public partial class GetAssetInformationCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal GetAssetInformationCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public Asset[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Asset[])(this.results[0]));
-            }
-        }
+    public partial class GetAssetInformationCompletedEventArgs : System.EventArgs {
     }
 }
