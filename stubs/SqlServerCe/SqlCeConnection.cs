@@ -1,46 +1,21 @@
 // Stand-in for SQL Server Compact (System.Data.SqlServerCe), an engine that can't be had here: a
 // connection to a store file that hands on to SQLite (Mono.Data.Sqlite). SqlCeConnection is what
-// callers open; LINQ to SQL must be given its Store instead (IServiceProvider, DbConnection), because
-// LINQ to SQL switches to its own SQL CE path for a connection of that type name.
+// callers open; LINQ to SQL must be given a plain store connection instead (IServiceProvider,
+// DbConnection), because LINQ to SQL switches to its own SQL CE path for a connection of that type name.
 using System.Data.Common;
 using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
-    public class SqlCeConnection : DbConnection, IServiceProvider
+    public class SqlCeConnection : SqlCeStoreConnection, IServiceProvider
     {
-        public SqlCeStoreConnection Store { get; }
-
-        public SqlCeConnection() : this(string.Empty)
+        public SqlCeConnection(string connectionString) : base(connectionString)
         {
-        }
-
-        public SqlCeConnection(string connectionString)
-        {
-            Store = new SqlCeStoreConnection(connectionString);
         }
 
         public object GetService(Type serviceType)
         {
-            return serviceType == typeof(DbConnection) ? Store : null;
-        }
-
-        public override string ConnectionString { get { return Store.ConnectionString; } set { Store.ConnectionString = value; } }
-        public override string Database { get { return Store.Database; } }
-        public override string DataSource { get { return Store.DataSource; } }
-        public override string ServerVersion { get { return Store.ServerVersion; } }
-        public override ConnectionState State { get { return Store.State; } }
-        public override void ChangeDatabase(string databaseName) { Store.ChangeDatabase(databaseName); }
-        public override void Close() { Store.Close(); }
-        public override void Open() { Store.Open(); }
-        protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) { return Store.BeginTransaction(isolationLevel); }
-        protected override DbCommand CreateDbCommand() { return Store.CreateCommand(); }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                Store.Dispose();
-            base.Dispose(disposing);
+            return serviceType == typeof(DbConnection) ? new SqlCeStoreConnection(ConnectionString) : null;
         }
     }
 

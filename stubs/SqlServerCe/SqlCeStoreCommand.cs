@@ -74,7 +74,7 @@ namespace System.Data.SqlServerCe
         /// </summary>
         public static string ToSqlite(string sql)
         {
-            sql = Regex.Replace(sql, @"\bint\s+NOT\s+NULL\s+IDENTITY(\s*\(\s*\d+\s*,\s*\d+\s*\))?\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bint\s+NOT\s+NULL\s+IDENTITY\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
             if (Regex.IsMatch(sql, @"^\s*CREATE\s+TABLE", RegexOptions.IgnoreCase))
                 sql = Regex.Replace(sql, @"\bn?varchar\s*\(\s*\d+\s*\)", "$0 COLLATE NOCASE", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"SELECT\s+CONVERT\s*\(\s*Int\s*,\s*SCOPE_IDENTITY\s*\(\s*\)\s*\)", ";SELECT last_insert_rowid()", RegexOptions.IgnoreCase);

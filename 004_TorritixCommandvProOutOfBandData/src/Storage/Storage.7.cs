@@ -779,7 +779,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
         private VideoScreen MapVideoOutputToVideoScreen(VideoOutputType videoOutput)
         {
                 VideoScreen videoScreen;
-                // DisplayPort maps to the primary screen; every other output type maps to the
+                // The primary output maps to the primary screen; every other output type maps to the
                 // secondary screen.
                 if (videoOutput == VideoOutputType.Primary)
                 {
