@@ -42,20 +42,15 @@ namespace Microsoft.ConfigurationManagement.AdminConsole.TaskSequenceEditor
     /// <summary>The options tab of a task sequence step.</summary>
     public class TaskSequenceOptionControl : UserControl
     {
-        protected readonly CheckBox checkBoxContinueOnError = new CheckBox { Text = "Continue on error", AutoSize = true, Location = new Point(12, 12) };
-
         public TaskSequenceOptionControl()
         {
             Size = new Size(420, 300);
-            Controls.Add(checkBoxContinueOnError);
         }
 
         public TaskSequenceOptionControl(SmsPageData pageData) : this()
         {
-            PageData = pageData;
         }
 
-        public SmsPageData PageData { get; }
         public string Title { get; set; }
     }
 }
@@ -97,31 +92,25 @@ namespace Microsoft.ConfigurationManagement.OemDeployment
         protected RichTextBox textBoxFormHeader = new RichTextBox { Location = new Point(70, 12), Size = new Size(340, 48), ReadOnly = true, BorderStyle = BorderStyle.None };
         protected Label labelName = new Label { Text = "Name:", Location = new Point(12, 76), AutoSize = true };
         protected TextBox textBoxName = new TextBox { Location = new Point(110, 73), Width = 300 };
-        protected Label labelArguments = new Label { Text = "Command arguments:", Location = new Point(12, 106), AutoSize = true };
-        protected TextBox textBoxArguments = new TextBox { Location = new Point(150, 103), Width = 260 };
-        protected LinkLabel linkSupport = new LinkLabel { Location = new Point(12, 140), AutoSize = true };
+        protected LinkLabel linkSupport = new LinkLabel { Location = new Point(12, 110), AutoSize = true };
 
         public string strTSA_AddNewOemActionText, strTSA_AddNewOemActionTitle, strNotify_RebootActionIssue, strNotify_RebootActionIssueTitle;
         public string strTaskSequenceDialog, strTaskSequenceName;
         public string BaseRegistryKey, BaseRegistryKey64, OemName, OemShortName, TaskStepName, DeploymentWmiClassName, RebootWmiClassName;
         /// <summary>Type name ("Type, Assembly") of the create-task-sequence dialog this step opens.</summary>
         public string overrideClass;
-        public string TraceLogFile;
 
         public ServerDeploymentCustomAction()
         {
             Size = new Size(420, 300);
-            Controls.AddRange(new Control[] { pictureBoxOEMLogo, textBoxFormHeader, labelName, textBoxName, labelArguments, textBoxArguments, linkSupport });
+            Controls.AddRange(new Control[] { pictureBoxOEMLogo, textBoxFormHeader, labelName, textBoxName, linkSupport });
             linkSupport.LinkClicked += linkSupport_LinkClicked;
             PersonalizeForm();
         }
 
         public ServerDeploymentCustomAction(SmsPageData pageData) : this()
         {
-            PageData = pageData;
         }
-
-        public SmsPageData PageData { get; }
 
         protected virtual void PersonalizeForm() { }
         protected virtual void SetupCustomProperties() { }
@@ -130,8 +119,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment
         /// <summary>Starts the step's trace log, logFileName in the temp folder.</summary>
         public void InitializeTraceLog(string regKey, string logFileName)
         {
-            TraceLogFile = Path.Combine(Path.GetTempPath(), logFileName);
-            File.AppendAllText(TraceLogFile, DateTime.Now.ToString("s") + " Trace log started (" + regKey + ")" + Environment.NewLine);
+            File.AppendAllText(Path.Combine(Path.GetTempPath(), logFileName), DateTime.Now.ToString("s") + " Trace log started (" + regKey + ")" + Environment.NewLine);
         }
 
         protected override void OnLoad(EventArgs e)
@@ -163,26 +151,21 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
         protected Label labelHeader = new Label { Location = new Point(12, 12), AutoSize = true, Font = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold) };
         protected Label labelName = new Label { Text = "Name:", Location = new Point(12, 46), AutoSize = true };
         protected TextBox textBoxName = new TextBox { Location = new Point(110, 43), Width = 300 };
-        protected Label labelDescription = new Label { Text = "Description:", Location = new Point(12, 76), AutoSize = true };
-        protected TextBox textBoxDescription = new TextBox { Location = new Point(110, 73), Width = 300, Height = 60, Multiline = true };
-        protected LinkLabel linkSupport = new LinkLabel { Location = new Point(12, 150), AutoSize = true };
+        protected LinkLabel linkSupport = new LinkLabel { Location = new Point(12, 80), AutoSize = true };
 
         public string BaseRegistryKey, BaseRegistryKey64, OemName, OemShortName, TaskStepName, DeploymentWmiClassName, RebootWmiClassName;
 
         public CustomRebootAction()
         {
             Size = new Size(420, 300);
-            Controls.AddRange(new Control[] { labelHeader, labelName, textBoxName, labelDescription, textBoxDescription, linkSupport });
+            Controls.AddRange(new Control[] { labelHeader, labelName, textBoxName, linkSupport });
             linkSupport.LinkClicked += linkSupport_LinkClicked;
             SetupCustomProperties();
         }
 
         public CustomRebootAction(SmsPageData pageData) : this()
         {
-            PageData = pageData;
         }
-
-        public SmsPageData PageData { get; }
 
         protected virtual void SetupCustomProperties() { }
         protected virtual void linkSupport_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) { }
@@ -253,12 +236,6 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
         {
             get { return checkBoxConfigureBIOS.Checked; }
             set { checkBoxConfigureBIOS.Checked = value; }
-        }
-
-        public string TaskSequenceName
-        {
-            get { return textBoxName.Text; }
-            set { textBoxName.Text = value; }
         }
 
         /// <summary>A name is given and the template is loaded.</summary>

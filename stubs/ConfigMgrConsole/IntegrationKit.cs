@@ -194,7 +194,6 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
             {
                 var e = (XmlElement)node;
                 if (e.Name == "Folders") foreach (XmlElement f in e.ChildNodes.OfType<XmlElement>()) CreateFolder(f);
-                else if (e.Name == "Folder") CreateFolder(e);
                 else if (e.Name == "DriverPackage") CreatePackage(e, "SMS_DriverPackage");
                 else if (e.Name == "Driver") CreateDriver(e);
                 else throw new InvalidDataException("Unknown driver import node " + e.Name);

@@ -86,8 +86,6 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider
             return row;
         }
 
-        public void Remove(SiteRow row) { lock (this) Rows.Remove(row); }
-
         readonly Dictionary<string, int> lastIds = new Dictionary<string, int>();
 
         /// <summary>Next identifier: prefix plus a hex counter above every value of that property there is or was (none is reused).</summary>
@@ -240,13 +238,12 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
     }
 
     /// <summary>
-    /// WQL over the site: SELECT * | a, b FROM Class [WHERE p = 'v' [AND ...]], with =, &lt;&gt;, != and LIKE ('%', '_'),
-    /// string literals with backslash escapes, compared without case.
+    /// WQL over the site: SELECT ... FROM Class [WHERE Property = 'value'], the value with backslash escapes, compared
+    /// without case. Each result is the whole object.
     /// </summary>
     public class WqlQueryProcessor : QueryProcessorBase
     {
-        static readonly Regex Select = new Regex(@"^\s*select\s+(?<cols>.+?)\s+from\s+(?<cls>\w+)(\s+where\s+(?<where>.+?))?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-        static readonly Regex Condition = new Regex(@"\G\s*(?<p>\w+)\s*(?<op>=|<>|!=|like\b)\s*(?<v>'(?:\\.|[^'\\])*'|[-\w.]+)\s*(?<and>and\b|$)", RegexOptions.IgnoreCase);
+        static readonly Regex Select = new Regex(@"^\s*select\s+.+?\s+from\s+(?<cls>\w+)(\s+where\s+(?<p>\w+)\s*=\s*'(?<v>(?:\\.|[^'\\])*)')?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         readonly Site site;
 
         public WqlQueryProcessor(Site site) { this.site = site; }
@@ -255,38 +252,9 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         {
             Match m = Select.Match(query);
             if (!m.Success) throw new ArgumentException("Unsupported WQL: " + query);
-            var conditions = new List<Func<SiteRow, bool>>();
-            string where = m.Groups["where"].Value;
-            for (int pos = 0; pos < where.Length;)
-            {
-                Match c = Condition.Match(where, pos);
-                if (!c.Success || c.Length == 0) throw new ArgumentException("Unsupported WQL condition: " + where.Substring(pos));
-                string p = c.Groups["p"].Value, op = c.Groups["op"].Value.ToLowerInvariant(), v = c.Groups["v"].Value;
-                if (v.StartsWith("'")) v = Regex.Replace(v.Substring(1, v.Length - 2), @"\\(.)", "$1");
-                Func<string, bool> test;
-                if (op == "like")
-                {
-                    var like = new Regex("^" + Regex.Escape(v).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                    test = s => s != null && like.IsMatch(s);
-                }
-                else if (op == "=") test = s => string.Equals(s, v, StringComparison.OrdinalIgnoreCase);
-                else test = s => !string.Equals(s, v, StringComparison.OrdinalIgnoreCase);
-                conditions.Add(r => test(r.Get(p)));
-                pos = c.Index + c.Length;
-            }
-            string[] cols = m.Groups["cols"].Value.Trim() == "*" ? null : m.Groups["cols"].Value.Split(',').Select(s => s.Trim()).ToArray();
-            var rows = new List<IResultObject>();
-            foreach (SiteRow row in site.Of(m.Groups["cls"].Value).Where(r => conditions.All(t => t(r))))
-            {
-                var result = new ResultObject(site, row);
-                if (cols != null)
-                {
-                    var projected = new SiteRow(row.ClassName);
-                    foreach (string col in cols) projected[col] = row.Get(col);
-                    result = new ResultObject(site, projected);
-                }
-                rows.Add(result);
-            }
+            string p = m.Groups["p"].Value, v = Regex.Replace(m.Groups["v"].Value, @"\\(.)", "$1");
+            var rows = site.Of(m.Groups["cls"].Value).Where(r => p == "" || string.Equals(r.Get(p), v, StringComparison.OrdinalIgnoreCase))
+                .Select(r => (IResultObject)new ResultObject(site, r)).ToList();
             return new ResultObjectList(rows);
         }
     }

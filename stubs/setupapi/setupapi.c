@@ -1,13 +1,11 @@
 /* Stand-in for Windows' setupapi.dll, built as libsetupapi.so for Mono: only SetupIterateCabinet, which
  * TCabinetFile calls. The cabinet is read and unpacked by Debian's libmspack. For each file the callback
  * gets SPFILENOTIFY_FILEINCABINET and answers skip, abort or extract to the FullTargetName it filled in;
- * after an extraction it gets SPFILENOTIFY_FILEEXTRACTED. Paths may use '\': they are turned into '/',
- * and the target's folders are created. Exported under the plain name, which Mono looks up for CharSet.Auto. */
+ * after an extraction it gets SPFILENOTIFY_FILEEXTRACTED. Paths may use '\': they are turned into '/'; the
+ * target's folder must exist. Exported under the plain name, which Mono looks up for CharSet.Auto. */
 #include <errno.h>
 #include <mspack.h>
 #include <stdint.h>
-#include <string.h>
-#include <sys/stat.h>
 
 #define SPFILENOTIFY_FILEINCABINET 0x11
 #define SPFILENOTIFY_FILEEXTRACTED 0x13
@@ -32,11 +30,6 @@ static void to_unix_path(char *path)
 {
     for (char *p = path; *p; p++)
         if (*p == '\\') *p = '/';
-    for (char *p = strchr(path + 1, '/'); p; p = strchr(p + 1, '/')) {
-        *p = 0;
-        mkdir(path, 0777);
-        *p = '/';
-    }
 }
 
 int SetupIterateCabinet(const char *cabinetFile, unsigned int reserved, PSP_FILE_CALLBACK handler, void *context)
