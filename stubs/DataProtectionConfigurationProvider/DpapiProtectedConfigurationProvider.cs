@@ -3,7 +3,6 @@
 // section as <EncryptedData><CipherData><CipherValue>, the section's XML protected with ProtectedData (machine
 // scope), which Mono does implement.
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
 using System.Security.Cryptography;
 using System.Text;
@@ -13,16 +12,7 @@ namespace DataProtectionConfigurationProvider
 {
     public class DpapiProtectedConfigurationProvider : ProtectedConfigurationProvider
     {
-        private DataProtectionScope scope = DataProtectionScope.LocalMachine;
-
-        public override void Initialize(string name, NameValueCollection config)
-        {
-            if (config != null && "false".Equals(config["useMachineProtection"], StringComparison.OrdinalIgnoreCase))
-            {
-                scope = DataProtectionScope.CurrentUser;
-            }
-            base.Initialize(name, new NameValueCollection());
-        }
+        private const DataProtectionScope scope = DataProtectionScope.LocalMachine;
 
         public override XmlNode Encrypt(XmlNode node)
         {

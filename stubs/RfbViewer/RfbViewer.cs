@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -35,7 +34,7 @@ namespace RealVNC.VNCViewerSDK
     private readonly bool shared;
     private readonly Dictionary<string, string> parameters = new Dictionary<string, string>
     {
-      { "UseLocalCursor", "1" }, { "RelativePtr", "0" }, { "UseScancode", "0" }, { "PreferredEncoding", "Raw" },
+      { "RelativePtr", "0" }, { "PreferredEncoding", "Raw" },
     };
     private readonly object writeLock = new object();
     private TcpClient client;
@@ -61,7 +60,7 @@ namespace RealVNC.VNCViewerSDK
     {
       Stop();
       string host = serverName;
-      int port = 5900;
+      int port;
       int colon = serverName.LastIndexOf(':');
       if (colon > 0 && int.TryParse(serverName.Substring(colon + 1), out port))
       {

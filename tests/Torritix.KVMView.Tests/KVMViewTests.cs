@@ -147,7 +147,7 @@ namespace Torritix.KVMView.Tests
                 session.StartKVMView("-winrm");
                 Assert.True(session.HasWindow("^KVMView$"));                                                    // "configured" message
                 string config = File.ReadAllText(Directory.GetFiles(session.Home, "client.xml", SearchOption.AllDirectories).Single());
-                Assert.Matches("<cfg:Digest>true</cfg:Digest>|Digest>true<", config);
+                Assert.Contains("Digest>true<", config);
                 Assert.Contains("AllowUnencrypted>true<", config);
                 Assert.Contains("TrustedHosts>*<", config);
             }

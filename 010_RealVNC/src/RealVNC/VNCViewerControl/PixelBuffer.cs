@@ -16,7 +16,6 @@ namespace RealVNC.VNCViewerControl
         private readonly VNCPixelFormat vncFormat;
         private Color[] colorMap = new Color[256];
         private Bitmap bitmap;
-        private VNCRotation rotation = VNCRotation.Rotation0;
 
         //The RFB pixel format behind each format the viewer can draw.
         public static readonly IDictionary<ViewerPixelFormat, VNCPixelFormat> SupportedPixelFormats =
@@ -83,14 +82,9 @@ namespace RealVNC.VNCViewerControl
             get { return bitmap; }
         }
 
-        public VNCRotation Rotation
-        {
-            get { return rotation; }
-        }
-
+        //The picture stays in the server's orientation: the box turns it when it draws.
         public void RotateDesktop(VNCRotation rotation)
         {
-            this.rotation = rotation;
         }
 
         public void Dispose()

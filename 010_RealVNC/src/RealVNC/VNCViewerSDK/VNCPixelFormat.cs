@@ -31,13 +31,5 @@ namespace RealVNC.VNCViewerSDK
       this.greenShift = greenShift;
       this.blueShift = blueShift;
     }
-
-    public override string ToString()
-    {
-      return trueColorFlag
-        ? string.Format("{0}bpp depth {1} rgb max {2}/{3}/{4} shift {5}/{6}/{7}{8}", bitsPerPixel, depth,
-                        redMax, greenMax, blueMax, redShift, greenShift, blueShift, bigEndianFlag ? " big-endian" : "")
-        : string.Format("{0}bpp depth {1} colour map", bitsPerPixel, depth);
-    }
   }
 }

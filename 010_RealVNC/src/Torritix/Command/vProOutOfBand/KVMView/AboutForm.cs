@@ -1,24 +1,20 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace Torritix.Command.vProOutOfBand.KVMView
 {
     /// <summary>
-    /// Help > About KVM View: the program's name, version and copyright.
+    /// Help > About KVM View: the program's name and version.
     /// </summary>
     public class AboutForm : System.Windows.Forms.Form
     {
         public AboutForm()
         {
-            Assembly assembly = Assembly.GetExecutingAssembly();
-            object[] copyright = assembly.GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false);
             Label label = new Label();
             label.Dock = DockStyle.Fill;
             label.TextAlign = ContentAlignment.MiddleCenter;
-            label.Text = String.Format("{0}{1}Version {2}{1}{3}", Application.ProductName, Environment.NewLine,
-                Application.ProductVersion, copyright.Length > 0 ? ((AssemblyCopyrightAttribute)copyright[0]).Copyright : String.Empty);
+            label.Text = Application.ProductName + Environment.NewLine + "Version " + Application.ProductVersion;
             Button okButton = new Button();
             okButton.Text = "OK";
             okButton.DialogResult = DialogResult.OK;

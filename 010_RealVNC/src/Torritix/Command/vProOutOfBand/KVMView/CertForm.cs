@@ -42,7 +42,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             this.Text = "Trusted Root Certificates";
             this.ClientSize = new Size(480, 320);
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Load += delegate { if (certs.Count == 0) LoadStore(); };
+            this.Load += delegate { LoadStore(); };
         }
 
         public string CertFile
@@ -56,8 +56,6 @@ namespace Torritix.Command.vProOutOfBand.KVMView
         public void LoadStore()
         {
             string chosen = (certFile != null && File.Exists(certFile)) ? File.ReadAllText(certFile) : String.Empty;
-            certs.Clear();
-            certList.Items.Clear();
             foreach (StoreLocation location in new[] { StoreLocation.LocalMachine, StoreLocation.CurrentUser })
             {
                 X509Store store = new X509Store(StoreName.Root, location);
