@@ -46,8 +46,6 @@ namespace AmtDevice
             "CIM_PowerManagementService|CreationClassName=CIM_PowerManagementService|Name=Intel(r) AMT Power Management Service",
             "CIM_BootService|CreationClassName=CIM_BootService|Name=Intel(r) AMT Boot Service",
             "CIM_BootConfigSetting|InstanceID=Intel(r) AMT: Boot Configuration 0|BootSource=|Role=",
-            "CIM_BootSourceSetting|InstanceID=Intel(r) AMT: Force Hard-drive Boot",
-            "CIM_BootSourceSetting|InstanceID=Intel(r) AMT: Force CD/DVD Boot",
             "CIM_BootSourceSetting|InstanceID=Intel(r) AMT: Force Diagnostic Boot",
             "AMT_BootSettingData|InstanceID=Intel(r) AMT:BootSettingData 0|BIOSSetup=false|BIOSPause=false|BootMediaIndex=0|IDERBootDevice=0|UseIDER=false|UseSOL=false|UserPasswordBypass=false",
             "AMT_RedirectionService|Name=Intel(r) AMT Redirection Service|EnabledState=32768|ListenerEnabled=false",
@@ -171,10 +169,7 @@ namespace AmtDevice
         {
             if (_stateFile != null)
             {
-                string temp = _stateFile + ".tmp";
-                _state.Save(temp);
-                File.Copy(temp, _stateFile, true);
-                File.Delete(temp);
+                _state.Save(_stateFile);
             }
         }
 

@@ -2,12 +2,11 @@
  * Exports the entry points KVMLibSDK.cs imports (Cdecl). KVM_Start asks the callback for the connection
  * data, connects to the device and opens a local port whose first client is relayed to the device's
  * RFB endpoint (port 5900 of the host, or $KVMLIB_RFB_PORT), where the real library relays the
- * redirection stream of port 16994/16995. Certificates are kept but not used: no TLS here. */
+ * redirection stream of port 16994/16995. Certificates are not used: no TLS here. */
 #include <netdb.h>
 #include <netinet/in.h>
 #include <poll.h>
 #include <pthread.h>
-#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
@@ -23,23 +22,18 @@ typedef struct {
 typedef void (*getConnectionInfo)(ConnectionInfo *info);
 
 static getConnectionInfo callback;
-static char certs[3][1024];
 static int listener = -1, device = -1, client = -1;
 static pthread_t relay_thread;
 static int running;
 
-static void keep(char *dst, const char *src) { snprintf(dst, 1024, "%s", src ? src : ""); }
-
 int KVM_Init(const char *root_cert, const char *personal_cert, const char *personal_pwd, getConnectionInfo cb)
 {
     callback = cb;
-    keep(certs[0], root_cert); keep(certs[1], personal_cert); keep(certs[2], personal_pwd);
     return cb ? 0 : -1;
 }
 
 int KVM_SetCertificates(const char *root_cert, const char *personal_cert, const char *personal_pwd)
 {
-    keep(certs[0], root_cert); keep(certs[1], personal_cert); keep(certs[2], personal_pwd);
     return 0;
 }
 

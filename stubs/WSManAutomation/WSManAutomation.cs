@@ -173,12 +173,11 @@ namespace WSManAutomation
             return Content(Send(NsTransfer + "/Put", ResourceLocator.Parse(resourceUri), resource));
         }
 
-        /// <summary>actionUri is a full action URI or a method name of the resource's class</summary>
+        /// <summary>actionUri is a method name of the resource's class</summary>
         public string Invoke(string actionUri, object resourceUri, string parameters, int flags)
         {
             ResourceLocator locator = ResourceLocator.Parse(resourceUri);
-            string action = actionUri.Contains("://") ? actionUri : locator.Uri + "/" + actionUri;
-            return Content(Send(action, locator, parameters));
+            return Content(Send(locator.Uri + "/" + actionUri, locator, parameters));
         }
 
         public object Enumerate(object resourceUri, string filter, string dialect, int flags)
@@ -360,18 +359,16 @@ namespace WSManAutomation
     internal class LocalSession : IWSManSession
     {
         internal const string NsConfig = "http://schemas.microsoft.com/wbem/wsman/1/config/client";
-        const string ClientConfig = "winrm/config/client";
-        const string DefaultConfig = "<cfg:Client xmlns:cfg=\"" + NsConfig + "\"><cfg:NetworkDelayms>5000</cfg:NetworkDelayms>" +
-            "<cfg:URLPrefix>wsman</cfg:URLPrefix><cfg:AllowUnencrypted>false</cfg:AllowUnencrypted><cfg:Auth><cfg:Basic>true</cfg:Basic>" +
-            "<cfg:Digest>true</cfg:Digest><cfg:Kerberos>true</cfg:Kerberos><cfg:Negotiate>true</cfg:Negotiate></cfg:Auth>" +
-            "<cfg:DefaultPorts><cfg:HTTP>5985</cfg:HTTP><cfg:HTTPS>5986</cfg:HTTPS></cfg:DefaultPorts><cfg:TrustedHosts></cfg:TrustedHosts></cfg:Client>";
+        const string ClientConfig = "winrm/config/client", OnlyClientConfig = "The local session serves only " + ClientConfig + ".";
+        const string DefaultConfig = "<cfg:Client xmlns:cfg=\"" + NsConfig + "\"><cfg:AllowUnencrypted>false</cfg:AllowUnencrypted>" +
+            "<cfg:Auth><cfg:Basic>true</cfg:Basic><cfg:Digest>true</cfg:Digest></cfg:Auth><cfg:TrustedHosts></cfg:TrustedHosts></cfg:Client>";
 
         static string ConfigFile
         {
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "WSManAutomation", "client.xml"); }
         }
 
-        public string Error { get; private set; } = string.Empty;
+        public string Error { get { return string.Empty; } }
 
         internal static XmlDocument Load()
         {
@@ -389,52 +386,27 @@ namespace WSManAutomation
         public string Put(object resourceUri, string resource, int flags)
         {
             Check(resourceUri);
-            XmlDocument config = new XmlDocument();
-            config.LoadXml(resource);
-            if (config.DocumentElement.LocalName != "Client" || config.DocumentElement.NamespaceURI != NsConfig)
-            {
-                Fail("The body is not a " + ClientConfig + " resource.");
-            }
             Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
-            string temp = ConfigFile + "." + Guid.NewGuid().ToString("N");
-            File.WriteAllText(temp, config.DocumentElement.OuterXml);
-            try
-            {
-                File.Move(temp, ConfigFile);
-            }
-            catch (IOException)
-            {
-                File.Replace(temp, ConfigFile, null);
-            }
-            return config.DocumentElement.OuterXml;
+            File.WriteAllText(ConfigFile, resource);
+            return resource;
         }
 
         public string Invoke(string actionUri, object resourceUri, string parameters, int flags)
         {
-            Fail("The local session serves only " + ClientConfig + ".");
-            return null;
+            throw new COMException(OnlyClientConfig);
         }
 
         public object Enumerate(object resourceUri, string filter, string dialect, int flags)
         {
-            Fail("The local session serves only " + ClientConfig + ".");
-            return null;
+            throw new COMException(OnlyClientConfig);
         }
 
-        void Check(object resourceUri)
+        static void Check(object resourceUri)
         {
-            Error = string.Empty;
             if (ResourceLocator.Parse(resourceUri).Uri.TrimEnd('/') != ClientConfig)
             {
-                Fail("The local session serves only " + ClientConfig + ".");
+                throw new COMException(OnlyClientConfig);
             }
-        }
-
-        void Fail(string message)
-        {
-            Error = string.Format("<f:WSManFault xmlns:f=\"{0}\" Machine=\"localhost\"><f:Message>{1}</f:Message></f:WSManFault>",
-                                  Session.NsFault, SecurityElement.Escape(message));
-            throw new COMException(message);
         }
     }
 }

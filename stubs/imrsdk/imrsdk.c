@@ -30,11 +30,9 @@ typedef struct {
 
 #define MAX_CLIENTS 8
 static struct client {
-    int used, type, open; char ip[128]; unsigned char guid[16];
-    char drive[2][1024]; IDERTout touts; IDERDeviceState state;
+    int used, type, open; char ip[128]; IDERDeviceState state;
 } clients[MAX_CLIENTS];
 static int initialized;
-static char certs[3][1024];
 
 static struct client *find(unsigned int id)
 {
@@ -76,7 +74,6 @@ int IMR_AddClient(int type, const char *ip, const unsigned char *guid, unsigned 
     clients[i].used = 1;
     clients[i].type = type;
     snprintf(clients[i].ip, sizeof clients[i].ip, "%s", ip);
-    if (guid) memcpy(clients[i].guid, guid, 16);
     *new_client_id = i + 1;
     return IMR_RES_OK;
 }
@@ -84,11 +81,7 @@ int IMR_AddClient(int type, const char *ip, const unsigned char *guid, unsigned 
 int IMR_SetCertificateInfo(const char *root_cert, const char *private_cert, const char *cert_pass)
 {
     fprintf(stderr, "imrsdk: IMR_SetCertificateInfo(%s)\n", root_cert ? root_cert : "");
-    if (!initialized) return IMR_RES_NOT_INITIALIZED;
-    snprintf(certs[0], sizeof certs[0], "%s", root_cert ? root_cert : "");
-    snprintf(certs[1], sizeof certs[1], "%s", private_cert ? private_cert : "");
-    snprintf(certs[2], sizeof certs[2], "%s", cert_pass ? cert_pass : "");
-    return IMR_RES_OK;
+    return initialized ? IMR_RES_OK : IMR_RES_NOT_INITIALIZED;
 }
 
 int IMR_IDEROpenTCPSessionEx(unsigned int client_id, TCPSessionParamsEx *params, IDERTout *touts,
@@ -107,9 +100,7 @@ int IMR_IDEROpenTCPSessionEx(unsigned int client_id, TCPSessionParamsEx *params,
         FILE *f = drives[i] ? fopen(drives[i], "rb") : NULL;
         if (!f) return IMR_RES_ERROR;
         fclose(f);
-        snprintf(c->drive[i], sizeof c->drive[i], "%s", drives[i]);
     }
-    c->touts = *touts;
     memset(&c->state, 0, sizeof c->state);
     c->open = 1;
     return IMR_RES_OK;

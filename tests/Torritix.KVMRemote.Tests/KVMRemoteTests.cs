@@ -291,8 +291,11 @@ namespace Torritix.KVMRemote.Tests
 
         static readonly Assembly KVMView = typeof(Intel.Manageability.KVM.KVMLibSDK).Assembly;
 
-        static ApplicationSettingsBase Settings(string user, string password, string adminUser, string adminPassword)
+        /// <summary>KVMView's settings, after ConfigWinRm has set the WinRM client configuration (in the session's profile) as KVMView does.</summary>
+        static ApplicationSettingsBase Settings(KVMViewSession session, string user, string password, string adminUser, string adminPassword)
         {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(session.Home, ".config"));
+            KVMView.GetType("Torritix.Command.vProOutOfBand.KVMView.KVMSettings").GetMethod("ConfigWinRm").Invoke(null, null);
             var settings = (ApplicationSettingsBase)KVMView.GetType("Torritix.Command.vProOutOfBand.KVMView.Properties.Settings").GetProperty("Default").GetValue(null);
             settings["Host"] = "127.0.0.1";
             settings["UserName"] = user;
@@ -313,7 +316,7 @@ namespace Torritix.KVMRemote.Tests
             using (var session = new KVMViewSession())
             {
                 new Device(session);
-                Settings("operator", "wrong", User, Pass);
+                Settings(session, "operator", "wrong", User, Pass);
                 object config = Activator.CreateInstance(KVMView.GetType("Torritix.Command.vProOutOfBand.KVMView.WsmanConfig"));
 
                 Call(config, "CreateSession");                                             // state None: the user account
@@ -332,7 +335,7 @@ namespace Torritix.KVMRemote.Tests
             using (var session = new KVMViewSession())
             {
                 var device = new Device(session, "CIM_SoftwareIdentity.VersionString=11.8.50");
-                Settings(User, Pass, "", "");
+                Settings(session, User, Pass, "", "");
                 object config = Activator.CreateInstance(KVMView.GetType("Torritix.Command.vProOutOfBand.KVMView.WsmanConfig"));
                 try
                 {

@@ -9,15 +9,6 @@ namespace Torritix.WsMan.Tests
         const string Amt = "http://intel.com/wbem/wscim/1/amt-schema/1/";
         const string Cim = "http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/";
 
-        static XmlNamespaceManager Ns(XmlDocument doc)
-        {
-            XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
-            ns.AddNamespace("h", Cim + "CIM_PowerManagementService");
-            ns.AddNamespace("a", WsmanItem.ADDRESSING_NAMESPACE);
-            ns.AddNamespace("w", WsmanItem.WSMAN_NAMESPACE);
-            return ns;
-        }
-
         [Fact]
         public void ResourceBodyIsReadAndChangedInPlace()
         {
@@ -59,7 +50,10 @@ namespace Torritix.WsMan.Tests
 
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(byClass.Xml);
-            XmlNamespaceManager ns = Ns(doc);
+            XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
+            ns.AddNamespace("h", Cim + "CIM_PowerManagementService");
+            ns.AddNamespace("a", WsmanItem.ADDRESSING_NAMESPACE);
+            ns.AddNamespace("w", WsmanItem.WSMAN_NAMESPACE);
             Assert.Equal("RequestPowerStateChange_INPUT", doc.DocumentElement.LocalName);
             Assert.Equal("10", doc.SelectSingleNode("/h:*/h:PowerState", ns).InnerText);
             Assert.Equal(1, doc.SelectNodes("/h:*/h:ManagedElement", ns).Count);
@@ -69,7 +63,6 @@ namespace Torritix.WsMan.Tests
             Assert.Equal("ManagedSystem", element.SelectSingleNode("a:ReferenceParameters/w:SelectorSet/w:Selector[@Name='Name']", ns).InnerText);
 
             WsmanItem output = new WsmanItem("<h:RequestPowerStateChange_OUTPUT xmlns:h=\"" + byClass.ResourceUri + "\"><h:ReturnValue>0</h:ReturnValue></h:RequestPowerStateChange_OUTPUT>");
-            Assert.Equal("RequestPowerStateChange", output.Name);
             Assert.Equal("0", output.GetProperty("ReturnValue"));
         }
 
@@ -88,14 +81,6 @@ namespace Torritix.WsMan.Tests
             Assert.StartsWith(Cim + "CIM_AssociatedPowerManagementService?UserOfService=", resource);
             Assert.Equal(3, resource.Split('?', '&', '=').Length);
             Assert.Equal(system.ToString(), System.Uri.UnescapeDataString(resource.Substring(resource.IndexOf('=') + 1)));
-
-            WsmanItem input = WsmanItem.CreateMethodInput("M", "CIM_PowerManagementService");
-            input.SetProperty("Ref", service);
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml(input.Xml);
-            XmlNode nested = doc.SelectSingleNode("//w:Selector[@Name='UserOfService']/a:EndpointReference/a:ReferenceParameters", Ns(doc));
-            Assert.Equal(Cim + "CIM_ComputerSystem", nested.SelectSingleNode("w:ResourceURI", Ns(doc)).InnerText);
-            Assert.Equal("Managed System&1", nested.SelectSingleNode("w:SelectorSet/w:Selector[@Name='Name']", Ns(doc)).InnerText);
 
             Assert.Equal(Amt + "AMT_EthernetPortSettings", WsmanItem.Namespaces.LookupNamespace("AMT_EthernetPortSettings"));
             Assert.Equal("http://intel.com/wbem/wscim/1/ips-schema/1/IPS_KVMRedirectionSettingData", WsmanItem.Namespaces.LookupNamespace("IPS_KVMRedirectionSettingData"));

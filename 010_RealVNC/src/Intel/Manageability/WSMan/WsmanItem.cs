@@ -16,7 +16,6 @@ namespace Intel.Manageability.WSMan
         public const string WSMAN_NAMESPACE = "http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd";
         public const string ANONYMOUS_ADDRESS = "http://schemas.xmlsoap.org/ws/2004/08/addressing/role/anonymous";
         private const string INPUT_SUFFIX = "_INPUT";
-        private const string OUTPUT_SUFFIX = "_OUTPUT";
 
         private XmlDocument _document = new XmlDocument();
 
@@ -57,21 +56,14 @@ namespace Intel.Manageability.WSMan
         }
 
         /// <summary>
-        /// the class name of a resource, or the method name of a method input or output
+        /// the class name of a resource, or the method name of a method input
         /// </summary>
         public string Name
         {
             get
             {
                 string name = _document.DocumentElement == null ? string.Empty : _document.DocumentElement.LocalName;
-                foreach (string suffix in new[] { INPUT_SUFFIX, OUTPUT_SUFFIX })
-                {
-                    if (name.EndsWith(suffix, StringComparison.Ordinal))
-                    {
-                        return name.Substring(0, name.Length - suffix.Length);
-                    }
-                }
-                return name;
+                return name.EndsWith(INPUT_SUFFIX, StringComparison.Ordinal) ? name.Substring(0, name.Length - INPUT_SUFFIX.Length) : name;
             }
         }
 
@@ -168,10 +160,6 @@ namespace Intel.Manageability.WSMan
         private XmlElement GetOrAddProperty(string name)
         {
             XmlElement root = _document.DocumentElement;
-            if (root == null)
-            {
-                throw new InvalidOperationException(string.Format("The item has no body to set {0} in", name));
-            }
             return FindProperty(name) ?? (XmlElement)root.AppendChild(_document.CreateElement(root.Prefix, name, root.NamespaceURI));
         }
 
@@ -257,8 +245,7 @@ namespace Intel.Manageability.WSMan
             }
 
             /// <summary>
-            /// writes the reference into an element: address, resource URI and selector set; a selector value that
-            /// is the resource string of another reference is written as that reference
+            /// writes the reference into an element: address, resource URI and selector set
             /// </summary>
             /// <param name="parent"></param>
             internal void WriteTo(XmlElement parent)
@@ -272,37 +259,8 @@ namespace Intel.Manageability.WSMan
                 {
                     XmlElement element = (XmlElement)selectorSet.AppendChild(document.CreateElement("w", "Selector", WSMAN_NAMESPACE));
                     element.SetAttribute("Name", selector.Key);
-                    Epr reference = Parse(selector.Value);
-                    if (reference != null)
-                    {
-                        reference.WriteTo((XmlElement)element.AppendChild(document.CreateElement("a", "EndpointReference", ADDRESSING_NAMESPACE)));
-                    }
-                    else
-                    {
-                        element.InnerText = selector.Value;
-                    }
+                    element.InnerText = selector.Value;
                 }
-            }
-
-            /// <summary>
-            /// the reference a resource string with selectors names, or null for any other text
-            /// </summary>
-            /// <param name="resource"></param>
-            /// <returns></returns>
-            private static Epr Parse(string resource)
-            {
-                int query = resource.IndexOf('?');
-                if (query < 0 || !resource.Contains("://"))
-                {
-                    return null;
-                }
-                Epr reference = new Epr(resource.Substring(0, query));
-                foreach (string pair in resource.Substring(query + 1).Split('&'))
-                {
-                    int equals = pair.IndexOf('=');
-                    reference.Selectors.Add(pair.Substring(0, Math.Max(equals, 0)), Uri.UnescapeDataString(pair.Substring(equals + 1)));
-                }
-                return reference;
             }
         }
     }
