@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.IO;
 using System.Xml;
@@ -192,13 +192,9 @@ namespace InstallUtilDLL
                 string searchPattern = Path.GetFileNameWithoutExtension(fileName) + "_Upgrade" + "_*" + Path.GetExtension(fileName);
 
                 string[] filelist = Directory.GetFiles(sourceDir, searchPattern, SearchOption.AllDirectories);
-                // Sorted by the version in the name, so "1.9" applies before "1.10"; patches of
-                // one version keep the name order (Add, Change, Remove).
-                Array.Sort(filelist, (a, b) =>
-                {
-                    int byVersion = Comparer<Version>.Default.Compare(GetVersionFromName(a), GetVersionFromName(b));
-                    return byVersion != 0 ? byVersion : string.Compare(a, b);
-                });
+                // Sorted by the version in the name; patches of one version keep the name order
+                // (Add, Change, Remove).
+                filelist = filelist.OrderBy(GetVersionFromName).ThenBy(f => f).ToArray();
 
                 return filelist;
             }

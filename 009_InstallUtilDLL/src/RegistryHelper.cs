@@ -26,8 +26,7 @@ namespace InstallUtilDLL
 			{
 				try
 				{
-					// The value is read under the name it was written with (Mono's registry names
-					// are case-sensitive). A non-string value fails the cast and empty is returned.
+					// A non-string value fails the cast and empty is returned.
 					value = (string)subkeyLocalMachine.GetValue(keyName);
 				}
 				catch (Exception) { }

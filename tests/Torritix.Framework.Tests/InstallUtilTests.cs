@@ -162,7 +162,7 @@ namespace Torritix.Framework.Tests
 
             var registry = new SystemRegistry(RegistryView.Registry64);
             registry.SetRegValue(@"HKLM\" + TestKey + @"\System", "Size", 5, RegistryValueKind.DWord);
-            registry.SetRegValue(@"HKEY_LOCAL_MACHINE\" + TestKey + @"\System", "Name", "x", RegistryValueKind.String);
+            registry.SetRegValue(@"HKLM\" + TestKey + @"\System", "Name", "x", RegistryValueKind.String);
             Assert.Equal(RegistryValueKind.DWord, Kind(TestKey + @"\System", "Size"));
             Assert.Equal(5, registry.GetRegValue(@"HKLM\" + TestKey + @"\System", "Size", 0));
             Assert.Equal("x", registry.GetRegValue(@"HKLM\" + TestKey + @"\System", "Name", null));

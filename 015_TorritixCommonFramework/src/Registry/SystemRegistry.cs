@@ -3,7 +3,7 @@ using Microsoft.Win32;
 namespace Torritix.CommonFramework.Registry
 {
     /// <summary>
-    /// Reads and writes registry values by key paths that start with the hive, such as
+    /// Reads and writes registry values by key paths that start with HKLM\ or HKCU\, such as
     /// HKLM\Software\Torritix, in one registry view.
     /// </summary>
     public class SystemRegistry
@@ -44,22 +44,11 @@ namespace Torritix.CommonFramework.Registry
         private RegistryKey OpenHive(string keyPath, out string subKey)
         {
             int slash = keyPath.IndexOf('\\');
-            string hiveName = (slash < 0 ? keyPath : keyPath.Substring(0, slash)).ToUpperInvariant();
-            subKey = slash < 0 ? string.Empty : keyPath.Substring(slash + 1);
-            RegistryHive hive;
-            switch (hiveName)
-            {
-                case "HKLM":
-                case "HKEY_LOCAL_MACHINE": hive = RegistryHive.LocalMachine; break;
-                case "HKCU":
-                case "HKEY_CURRENT_USER": hive = RegistryHive.CurrentUser; break;
-                case "HKCR":
-                case "HKEY_CLASSES_ROOT": hive = RegistryHive.ClassesRoot; break;
-                case "HKU":
-                case "HKEY_USERS": hive = RegistryHive.Users; break;
-                default: throw new System.ArgumentException("Unknown registry hive: " + hiveName, "keyPath");
-            }
-            return RegistryKey.OpenBaseKey(hive, _view);
+            string hiveName = keyPath.Substring(0, slash + 1);
+            subKey = keyPath.Substring(slash + 1);
+            if (hiveName != @"HKLM\" && hiveName != @"HKCU\")
+                throw new System.ArgumentException("Unknown registry hive: " + hiveName, "keyPath");
+            return RegistryKey.OpenBaseKey(hiveName == @"HKLM\" ? RegistryHive.LocalMachine : RegistryHive.CurrentUser, _view);
         }
     }
 }
