@@ -108,6 +108,7 @@ namespace Torritix.KVMView.Tests
                 session.Click("KVMView", Menu(Connection, 110, 39));                                             // Start
                 Assert.True(KVMViewSession.WaitFor(() => server.Events.Count(e => e == "connected") == 2, 20));
                 Assert.True(session.HasWindow(Connected));
+                session.XDoTool("search --onlyvisible --name \"" + Connected + "\" windowmove 70 60");
 
                 session.Click(Connected, Menu(File_, 62, 39));                                                    // Exit
                 Assert.True(session.HasWindow("^KVMView$"));                                                     // the exit prompt
@@ -115,6 +116,9 @@ namespace Torritix.KVMView.Tests
                 Assert.True(session.KVMView.WaitForExit(20000));
                 string userConfig = Directory.GetFiles(session.Home, "user.config", SearchOption.AllDirectories).Single();
                 Assert.Matches("ViewerSettings[^$]*WindowWidth\"[^<]*<value>[1-9]", File.ReadAllText(userConfig));
+
+                session.StartKVMView("-host 127.0.0.1 -nows -rfbpass P");                                       // reopens where it was left
+                Assert.True(KVMViewSession.WaitFor(() => session.HasWindow(Connected) && session.WindowAt(Connected).SequenceEqual(new[] { 70, 60 }), 20));
             }
         }
 
@@ -136,6 +140,8 @@ namespace Torritix.KVMView.Tests
                 Assert.True(KVMViewSession.WaitFor(() => (userConfig = Directory.GetFiles(session.Home, "user.config", SearchOption.AllDirectories).SingleOrDefault()) != null
                                                          && File.ReadAllText(userConfig).Contains("<string>127.0.0.1</string>"), 10));   // recent hosts
                 Assert.Matches("\"UseRFB\"[^<]*<value>True", File.ReadAllText(userConfig));
+                Assert.Matches("\"CompanyNameFolder\"[^<]*<value>Torritix<", File.ReadAllText(userConfig));      // the data folder kept
+                Assert.Matches("\"ProductNameFolder\"[^<]*<value>KVMView<", File.ReadAllText(userConfig));
             }
         }
 
@@ -150,6 +156,9 @@ namespace Torritix.KVMView.Tests
                 Assert.Contains("Digest>true<", config);
                 Assert.Contains("AllowUnencrypted>true<", config);
                 Assert.Contains("TrustedHosts>*<", config);
+                session.XDoTool("key Return");
+                Assert.True(session.KVMView.WaitForExit(10000));                                                // no KVM enable afterwards
+                Assert.Equal(0, session.KVMView.ExitCode);
             }
         }
 

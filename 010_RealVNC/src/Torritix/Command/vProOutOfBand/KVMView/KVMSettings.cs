@@ -418,6 +418,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                         break;
 					case "-winrm":  //configure the local WinRM client
 						bEnable = false;
+						Properties.Settings.Default.EnableRedirection = false;
 						try
 						{
 							KVMSettings.ConfigWinRm();

@@ -1096,6 +1096,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             // value, keeps the designer size and the centered position.
             if ((viewerSettings.WindowWidth > 0) && (viewerSettings.WindowHeight > 0))
             {
+                this.StartPosition = FormStartPosition.Manual;
                 this.SetBounds(viewerSettings.XLocation, viewerSettings.YLocation, viewerSettings.WindowWidth, viewerSettings.WindowHeight);
             }
             // The saved integer is converted straight to a FormWindowState. FormClosing only ever

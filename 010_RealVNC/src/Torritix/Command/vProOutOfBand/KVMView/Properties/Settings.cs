@@ -21,6 +21,16 @@ namespace Torritix.Command.vProOutOfBand.KVMView.Properties {
         }
         
         /// <summary>
+        /// Every value is set before it is saved: Mono's settings provider writes a value still at its default as empty.
+        /// </summary>
+        public override void Save() {
+            foreach (global::System.Configuration.SettingsProperty property in this.Properties) {
+                this[property.Name] = this[property.Name];
+            }
+            base.Save();
+        }
+        
+        /// <summary>
         /// Each user-scoped value is stored per Windows user and only persists once Save is called;
         /// until then changes live in memory only.
         /// </summary>
