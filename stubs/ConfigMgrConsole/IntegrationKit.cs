@@ -222,7 +222,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
             Progress("Creating boot image " + name + " from " + existingWim.FullName);
             if (!existingWim.Exists) { Progress("Source boot image not found: " + existingWim.FullName); return InstallerReturnValue.Failed; }
             if (IntegrationKitUtilities.FindPackage(Site, "SMS_BootImagePackage", name, version) != null) { Progress("Boot image already exists: " + name); return InstallerReturnValue.Failed; }
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            new FileInfo(target).Directory.Create();
             existingWim.CopyTo(target, true);
             if (Directory.Exists(existingWim.FullName + ".files")) CopyFolder(existingWim.FullName + ".files", target + ".files");
             var row = new SiteRow("SMS_BootImagePackage");
@@ -307,7 +307,11 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
 
         void CreateFolder(XmlElement e)
         {
-            string name = Text(e, "Name"), type = Text(e, "ObjectType");
+            created[e.GetAttribute("ID")] = Folder(Text(e, "Name"), Text(e, "ObjectType"));
+        }
+
+        SiteRow Folder(string name, string type)
+        {
             SiteRow folder = Site.Of("SMS_ObjectContainerNode").FirstOrDefault(r => r.Get("Name") == name && r.Get("ObjectType") == type);
             if (folder == null)
             {
@@ -317,10 +321,10 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
                 folder["ObjectType"] = type;
                 Site.Add(folder);
             }
-            created[e.GetAttribute("ID")] = folder;
+            return folder;
         }
 
-        /// <summary>A Folder child (FolderName = a folder node's ID or name) puts the object into that folder.</summary>
+        /// <summary>A Folder child (FolderName = a folder node's ID or name) puts the object into that folder; Action="Create" makes a missing one.</summary>
         void PutInFolder(XmlElement e, SiteRow item, string key)
         {
             var f = e.SelectSingleNode("Folder") as XmlElement;
@@ -329,6 +333,8 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
             SiteRow folder;
             if (!created.TryGetValue(folderName, out folder))
                 folder = Site.Of("SMS_ObjectContainerNode").FirstOrDefault(r => r.Get("Name") == folderName);
+            if (folder == null && f.GetAttribute("Action") == "Create")
+                folder = Folder(folderName, item.ClassName.Substring("SMS_".Length));
             if (folder == null) throw new InvalidDataException("Folder not found: " + folderName);
             var link = new SiteRow("SMS_ObjectContainerItem");
             link["ContainerNodeID"] = folder["ContainerNodeID"];
@@ -405,9 +411,9 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
             driver["DriverType"] = inf ? "INF" : "OEM";
             driver["PackageIDs"] = package["PackageID"];
             driver["CategoryInstance_UniqueIDs"] = string.Join(",", categories);
+            PutInFolder(e, driver, driver["CI_ID"]);
             Site.Add(driver);
             created[e.GetAttribute("ID")] = driver;
-            PutInFolder(e, driver, driver["CI_ID"]);
         }
 
         /// <summary>Absolute path of a PkgSourcePath element; IsRelative="true" RelativeTo="SiteUncShare" is under \\server\SMS_site.</summary>

@@ -129,11 +129,14 @@ namespace Torritix.ConsolePlugins.Tests
             Assert.Equal("Meridian7480-Windows 10-x64-A07", package["Name"]);
             SiteRow driver = _site.Of("SMS_Driver").Single();
             Assert.Equal(new[] { "net.inf", package["PackageID"] }, new[] { driver["DriverINFFile"], driver["PackageIDs"] });
+            Assert.Contains(_site.Of("SMS_ObjectContainerItem"), item => item["InstanceKey"] == driver["CI_ID"]);   // in its folder
             Assert.Equal(new[] { "MERIDIAN7480", "WIN10", "X64", "A07", "DRIVER" }, _site.Of("SMS_CategoryInstance").Select(c => c["LocalizedCategoryInstanceName"]));
             Assert.Equal(package["PackageID"], _site.Of("SMS_DistributionPoint").Single()["PackageID"]);
             Assert.True(File.Exists(Share + @"\OSD\lib\Drivers\Meridian7480-A07\Meridian7480\win10\x64\network\R1\net.inf"));
             Assert.Contains("Driver Package successfully created.", Results);
             Assert.Contains("DP1", Results);
+            Assert.Contains("Imported driver: ", Results);
+            Assert.DoesNotContain("Failed", Results);
         }
 
         [Fact]

@@ -157,6 +157,7 @@ namespace Torritix.SccmUtils.Tests
             }
             CabInformation cab = new CabUtils(_connection).GetCabInformation(MakeCab("WinPE-A05.cab", WinPEManifest, @"WinPE5.0/x64/net/R100/net.inf"));
             BootImageUtils utils = new BootImageUtils(_connection);
+            string share = @"\\tmp\SMS_" + _site.SiteCode + @"\OSD\boot\Torritix";
             List<BootImage> images = new List<BootImage>();
             Assert.Empty(utils.GetBootImages(images));
             Assert.True(utils.ContainsCompatibleWinPEDrivers(cab));
@@ -164,11 +165,11 @@ namespace Torritix.SccmUtils.Tests
             Assert.Empty(utils.GetBootImagesToRecreate(images, cab));
 
             using (ZipFile toolsZip = ZipFile.Read(tools))
-                Run(worker => utils.CreateBootImage(images, cab, Path.Combine(_dir, "Images"), new List<string> { "DP1" }, toolsZip, worker));
+                Run(worker => utils.CreateBootImage(images, cab, share, new List<string> { "DP1" }, toolsZip, worker));
 
             SiteRow created = _site.Of("SMS_BootImagePackage").Single(r => r["Name"] == "X86 (A05) x64");
             Assert.EndsWith("net.inf", created["ReferencedDrivers"]);
-            Assert.True(File.Exists(Path.Combine(_dir, "Images", "x64", "OEM_BOOT_IMAGE_x64.wim.files", "Tools", "tool.cmd")));
+            Assert.True(File.Exists(Path.Combine(share, "x64", "OEM_BOOT_IMAGE_x64.wim.files", "Tools", "tool.cmd")));
             Assert.Equal(created["PackageID"], _site.Of("SMS_DistributionPoint").Single()["PackageID"]);
             images.Clear();
             utils.GetBootImages(images);

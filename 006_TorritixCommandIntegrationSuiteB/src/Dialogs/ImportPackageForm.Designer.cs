@@ -69,7 +69,7 @@ namespace Torritix.CommandIntegrationSuite.BelneVo.Dialogs
             tableLayoutPanelMaster.ColumnCount = 4;
             tableLayoutPanelMaster.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 15F));
             tableLayoutPanelMaster.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            tableLayoutPanelMaster.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            tableLayoutPanelMaster.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 83F));
             tableLayoutPanelMaster.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 15F));
             tableLayoutPanelMaster.Controls.Add(textBoxOMCIFile, 1, 2);
             tableLayoutPanelMaster.Controls.Add(buttonBrowseCab, 2, 2);

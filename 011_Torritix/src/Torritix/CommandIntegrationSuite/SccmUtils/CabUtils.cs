@@ -1447,7 +1447,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                         // The first catalog name.
                         catFileName = result.Groups["catfile"].Value;
                         // The catalog is looked for beside the INF.
-                        var catFilePath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(driver)), catFileName);
+                        var catFilePath = Path.GetDirectoryName(Path.GetFullPath(driver)) + Path.DirectorySeparatorChar + catFileName;
                         // The first match may name a catalog that is absent, for example one meant
                         // for a different decoration. Every match is then tried, and the first
                         // catalog present beside the INF is used.
@@ -1458,7 +1458,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                             foreach(Match m in mc)
                             {
                                 catFileName = m.Groups["catfile"].Value;
-                                catFilePath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(driver)), catFileName);
+                                catFilePath = Path.GetDirectoryName(Path.GetFullPath(driver)) + Path.DirectorySeparatorChar + catFileName;
                                 // Stops at the first catalog found.
                                 if (File.Exists(catFilePath))
                                     break;

@@ -7,7 +7,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
 {
     /// <summary>
     /// debug source and messge output class, for the task sequence plug-in and the object installer
-    /// extensions; kept out of SccmUtils, whose Log.Write calls go to Torritix.CommonFramework.Logging.Log
+    /// extensions
     /// </summary>
     public static class Log
     {
