@@ -5,8 +5,8 @@ using Torritix.CommonFramework.Utilities.XML;
 namespace Torritix.Command.Warranty.DataObject
 {
     /// <summary>
-    /// The schemaVersion attribute is read-only, so XmlSerializer writes it but never sets it on
-    /// read; every serialized report carries "1.0" whatever the input said.
+    /// Every serialized report carries schemaVersion "1.0"; its setter discards the value that is
+    /// read, whatever the input said.
     /// </summary>
     [XmlRoot("Warranty")]
     public class WarrantyReportXml: XmlSerialized

@@ -63,7 +63,7 @@ static class Program
                 TaskFilter filter = new TaskFilter();
                 if (rest.Length > 0)
                     filter.Filter[FilterType.TaskType] = Enum.Parse(typeof(TaskType), rest[0]);
-                foreach (Task stored in storage.GetTasks(filter))
+                foreach (Task stored in storage.GetTasks(filter).Where(t => t != null))
                     Console.WriteLine("task " + stored.TaskID + " " + stored.Status + " " + stored + " clients: " + string.Join(", ", stored.Clients.Select(c => c.NetworkAddress)));
                 break;
             case "set-battery":

@@ -17,6 +17,7 @@ using Torritix.Command.vProOutOfBand.Defs;
 using Torritix.Command.vProOutOfBand.Utils.Settings;
 using Xunit;
 using Battery = Torritix.Command.vProOutOfBand.Defs.Battery;
+using Log = Torritix.CommonFramework.Logging.Log;
 using Task = Torritix.Command.vProOutOfBand.Data.Tasks.Task;
 using TaskStatus = Torritix.Command.vProOutOfBand.Data.Tasks.TaskStatus;
 
@@ -251,6 +252,10 @@ namespace Torritix.OutOfBand.Tests
                 System.Threading.Thread.Sleep(50);
             Assert.Equal("-host pc1.example.com -user admin -pass P@ss word -winusername DOM\\user -winpassword W1n -sessiontimeout 25 -defaultscreen 1 -tls -optintimeout 90",
                 File.ReadAllText(argsFile).Trim());
+
+            File.Delete(viewer);                                                                          // no viewer: no password in the log
+            Assert.False(storage.EstablishKVMSession(new Client("pc1.example.com"), new UserKVMSettings { UserConsent = true }));
+            Assert.DoesNotContain("P@ss word", File.ReadAllText(Path.Combine(Log.LogLocation, Log.LogFileName)));
         }
 
         [Fact]

@@ -16,13 +16,15 @@ namespace Torritix.Warranty.Tests
         /// batch events, the completion event and the service.
         /// </summary>
         private static WarrantyEventArgs Run(string[] tags, int callsToFail, Action<WarrantyService> setUp,
-            out List<WarrantyEventArgs> batches, out WarrantyService service, Action<WarrantyService> whileRunning = null)
+            out List<WarrantyEventArgs> batches, out WarrantyService service, Action<WarrantyService> whileRunning = null, WarrantyService reuse = null)
         {
-            WarrantyServiceStub stub = new WarrantyServiceStub("assets.xml", 0, callsToFail);
+            // A reused service keeps its proxy, and so the address of the stand-in it was first given.
+            const string url = "Torritix_Command_Warranty_com_torritix_xserv_AssetService";
+            WarrantyServiceStub stub = new WarrantyServiceStub("assets.xml", reuse == null ? 0 : new Uri((string)Settings.Default[url]).Port, callsToFail);
             try
             {
-                Settings.Default["Torritix_Command_Warranty_com_torritix_xserv_AssetService"] = stub.Url;
-                WarrantyService warranty = new WarrantyService { SecondsBetweenRetries = 1 };
+                Settings.Default[url] = stub.Url;
+                WarrantyService warranty = reuse ?? new WarrantyService { SecondsBetweenRetries = 1 };
                 setUp(warranty);
                 List<WarrantyEventArgs> received = new List<WarrantyEventArgs>();
                 WarrantyEventArgs completed = null;
@@ -117,6 +119,10 @@ namespace Torritix.Warranty.Tests
             Assert.Equal(WarrantyEventArgs.WarrantyEvents.Cancelled, completed.Status);
             Assert.Empty(batches);
             Assert.Empty(service.WarrantyInfo);
+
+            completed = Run(new[] { "ABC1234" }, 0, s => s.SecondsBetweenRetries = 1, out batches, out service, reuse: service);   // the next retrieval runs
+            Assert.Equal(WarrantyEventArgs.WarrantyEvents.Success, completed.Status);
+            Assert.Contains("ABC1234", service.WarrantyInfo.Select(w => w.ServiceTag));
         }
     }
 }

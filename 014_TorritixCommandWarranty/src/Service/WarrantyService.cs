@@ -359,6 +359,7 @@ namespace Torritix.Command.Warranty.Service
             {
                 throw new InvalidOperationException("A warranty retrieval is already in progress.");
             }
+            _cancelRequest = false;
 
             Log.Write(LogLevelEnum.DEBUG, "WARRSRV-SWR01", "Queueing service tags for warranty information retrieval");
             lock (_jobQueue)

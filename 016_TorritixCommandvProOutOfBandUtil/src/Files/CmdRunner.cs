@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -27,7 +28,9 @@ namespace Torritix.Command.vProOutOfBand.Utils.Files
             }
             catch (Exception ex)
             {
-                Log.Write(LogLevelEnum.ERROR, ex, "UTIL-CMD1");
+                // Not the exception's message: under Mono it holds the arguments, passwords among them.
+                Win32Exception win32 = ex as Win32Exception;
+                Log.Write(LogLevelEnum.ERROR, "UTIL-CMD1", "{0} could not be started: {1}", program, win32 != null ? new Win32Exception(win32.NativeErrorCode).Message : ex.GetType().Name);
                 return false;
             }
         }
