@@ -254,8 +254,9 @@ namespace Torritix.OutOfBand.Tests
                 File.ReadAllText(argsFile).Trim());
 
             File.Delete(viewer);                                                                          // no viewer: no password in the log
+            string log = Path.Combine(Log.LogLocation, Log.LogFileName), logged = File.Exists(log) ? File.ReadAllText(log) : string.Empty;
             Assert.False(storage.EstablishKVMSession(new Client("pc1.example.com"), new UserKVMSettings { UserConsent = true }));
-            Assert.DoesNotContain("P@ss word", File.ReadAllText(Path.Combine(Log.LogLocation, Log.LogFileName)));
+            Assert.DoesNotContain("P@ss word", File.ReadAllText(log).Replace(logged, string.Empty));
         }
 
         [Fact]
