@@ -28,7 +28,7 @@ namespace InstallUtilDLL
         public void ExtractResourceToFile(string resourceFileName, string destinationFileName)
         {
             //Creates destination directories (if not present)
-            FileSystemHelper.CreateDirectory(Path.GetDirectoryName(destinationFileName));
+            FileSystemHelper.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(destinationFileName)));
 
             //Extract the resource
             string resourceFullName = GetResourceFullName(resourceFileName);

@@ -10,6 +10,8 @@
 //   OutOfBandExample.exe <store.sdf> report <ReportType> <host.domain>...
 //   OutOfBandExample.exe <store.sdf> credentials <amtUser> <amtPassword> <winUser> <winPassword>
 //   OutOfBandExample.exe <store.sdf> kvm <host.domain> <folder of KVMView.exe>
+//   OutOfBandExample.exe <store.sdf> format-drive <drive> <FileSystemType>
+//   OutOfBandExample.exe <store.sdf> usb-file <current password> <new password> <drive> <version> <systems> <certificate file> <name> <HashAlgorithmType>
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,6 +21,7 @@ using Microsoft.Win32;
 using Torritix.Command.vProOutOfBand.Core;
 using Torritix.Command.vProOutOfBand.Data.Reports;
 using Torritix.Command.vProOutOfBand.Data.Reports.BatteryHealth;
+using Torritix.Command.vProOutOfBand.Data.Settings;
 using Torritix.Command.vProOutOfBand.Data.Storage;
 using Torritix.Command.vProOutOfBand.Data.Tasks;
 using Torritix.Command.vProOutOfBand.Defs;
@@ -30,7 +33,7 @@ static class Program
     {
         if (args.Length < 2)
         {
-            Console.Error.WriteLine("usage: OutOfBandExample.exe <store.sdf> add-system|systems|create-task|tasks|set-battery|report|credentials|kvm [arguments...]");
+            Console.Error.WriteLine("usage: OutOfBandExample.exe <store.sdf> add-system|systems|create-task|tasks|set-battery|report|credentials|kvm|format-drive|usb-file [arguments...]");
             return 2;
         }
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Torritix\vPro AMT Plugin"))
@@ -85,6 +88,13 @@ static class Program
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Torritix\vPro AMT Plugin"))
                     key.SetValue(ProgramConfigData.KEY_EXECUTION_PATH, Path.GetFullPath(rest[1]));
                 Console.WriteLine(storage.EstablishKVMSession(new Client(rest[0]), new UserKVMSettings { VideoOutput = VideoOutputType.Primary, UserConsent = true }) ? "viewer started" : "not started");
+                break;
+            case "format-drive":
+                Console.WriteLine(storage.FormatDrive(rest[0], (FileSystemType)Enum.Parse(typeof(FileSystemType), rest[1])));
+                break;
+            case "usb-file":
+                Certificate certificate = new Certificate { CertificatePath = rest[5], FriendlyName = rest[6], HashAlgorithm = (HashAlgorithmType)Enum.Parse(typeof(HashAlgorithmType), rest[7]) };
+                Console.WriteLine(storage.ExportCertificateHash(rest[0], rest[1], rest[2], rest[3], FileSystemType.Fat32, true, int.Parse(rest[4]), false, certificate) ? "written" : "not written");
                 break;
             default:
                 Console.Error.WriteLine("unknown call: " + args[1]);

@@ -150,6 +150,21 @@ namespace Torritix.Framework.Tests
         }
 
         [Fact]
+        public void I4_ExtractAndSaveToFile_CopiesScriptsToTheSiteServersShare()
+        {
+            string site = Path.Combine(Path.GetTempPath(), "fwtests-site.xml"), share = "/tmp/SMS_I4T";
+            File.WriteAllText(site, "<Site ServerName='tmp' SiteCode='I4T'><SMS_ProviderLocation Machine='tmp' SiteCode='I4T' ProviderForLocalSite='true' /></Site>");
+            Environment.SetEnvironmentVariable("SMS_SITE_FILE", site);
+            Assert.Equal("ERROR: Base path to OSD directory could not be determined", new InstallerUtilityClass().ExtractAndSaveToFile());
+
+            new RegistryHelper().WriteRegistry(@"SOFTWARE\Wow6432Node\Microsoft\ConfigMgr10\AdminUI\Connection", "Server", "tmp", "string", true);
+            Assert.Equal("SUCCESS", new InstallerUtilityClass().ExtractAndSaveToFile());
+            Assert.Equal(new[] { "CoreUtils.vbs", "CustomReboot.vbs", "diskpartclean.bat" },
+                Directory.GetFiles(share + "/OSD/lib/Packages/Deployment/Torritix/Client/CustomReboot").Select(Path.GetFileName).OrderBy(n => n));
+            Directory.Delete(share, true);
+        }
+
+        [Fact]
         public void ValueKinds_FromInstallerTypeNamesAndSystemRegistry()
         {
             var helper = new RegistryHelper();

@@ -10,6 +10,7 @@ using Torritix.Command.vProOutOfBand.Data.Reports.BatteryHealth;
 using Torritix.Command.vProOutOfBand.Data.Reports.HardwareInventory;
 using Torritix.Command.vProOutOfBand.Data.Reports.IntelManageability;
 using Torritix.Command.vProOutOfBand.Data.Reports.Provisioning;
+using Torritix.Command.vProOutOfBand.Data.Settings;
 using Torritix.Command.vProOutOfBand.Data.Settings.KVM;
 using Torritix.Command.vProOutOfBand.Data.Storage;
 using Torritix.Command.vProOutOfBand.Data.Tasks;
@@ -289,6 +290,32 @@ namespace Torritix.OutOfBand.Tests
             Torritix_OOBTaskList read = storage.GetTaskList(3);
             Assert.Equal("daily", read.Description);
             Assert.Equal("pc1.example.com", read.Client);
+        }
+
+        [Fact]
+        public void D11_FormatUsbDriveAndWriteProvisioningFile()
+        {
+            Storage storage = NewStore("d11");
+            Environment.SetEnvironmentVariable("PSModulePath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs")));
+            string usb = Path.Combine(TestRegistry.Folder, "usb") + "/", certificateFile = Path.Combine(TestRegistry.Folder, "provisioning.cer");
+            Directory.CreateDirectory(usb + "sub");
+            File.WriteAllText(usb + "old.txt", "old");
+            Assert.Equal(FormatDriveErrorType.Success, storage.FormatDrive(usb, FileSystemType.Fat32));
+            Assert.Empty(Directory.GetFileSystemEntries(usb));
+            Assert.Equal((FormatDriveErrorType)(-1), storage.FormatDrive(usb + "absent/", FileSystemType.Fat16));
+
+            File.WriteAllText(certificateFile, "certificate");
+            var certificate = new Certificate { CertificatePath = certificateFile, FriendlyName = "Prov", HashAlgorithm = HashAlgorithmType.SHA256 };
+            Func<bool> export = () => storage.ExportCertificateHash("P@ss1", "N3w!pass", usb, "3", FileSystemType.Fat32, true, 2, false, certificate);
+            Assert.True(export());
+            foreach (string expected in new[] { "P@ss1", "N3w!pass", "Version=3", "Hash=SHA256 ", " Prov", "Record=2" })
+                Assert.Contains(expected, File.ReadAllText(usb + "setup.bin"));
+            Assert.True(export());                                                                        // rewritten
+
+            certificate.CertificatePath = certificateFile + ".absent";
+            string log = Path.Combine(Log.LogLocation, Log.LogFileName), logged = File.ReadAllText(log);
+            Assert.False(export());
+            Assert.Contains("provisioning.cer.absent", File.ReadAllText(log).Replace(logged, string.Empty));
         }
 
         private static void SetRegistry(string name, object value)

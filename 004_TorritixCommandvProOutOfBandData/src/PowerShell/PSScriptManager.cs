@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Text;
 using Torritix.CommonFramework.Logging;
 
 namespace Torritix.Command.vProOutOfBand.Data.PowerShell
@@ -20,10 +21,10 @@ namespace Torritix.Command.vProOutOfBand.Data.PowerShell
         public static IEnumerable<object> runScript(string script, ICollection<object> args)
         {
             string command = "& {" + script + "} " + string.Join(" ", args.Select(a => "'" + Convert.ToString(a).Replace("'", "''") + "'"));
-            ProcessStartInfo startInfo = new ProcessStartInfo(POWERSHELL, "-NoProfile -NonInteractive -Command -")
+            ProcessStartInfo startInfo = new ProcessStartInfo(POWERSHELL, "-NoProfile -NonInteractive -EncodedCommand " +
+                Convert.ToBase64String(Encoding.Unicode.GetBytes(command)))
             {
                 UseShellExecute = false,
-                RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 CreateNoWindow = true
             };
@@ -31,8 +32,6 @@ namespace Torritix.Command.vProOutOfBand.Data.PowerShell
             {
                 using (Process process = Process.Start(startInfo))
                 {
-                    process.StandardInput.Write(command);
-                    process.StandardInput.Close();
                     List<object> output = process.StandardOutput.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Cast<object>().ToList();
                     process.WaitForExit();
                     return output;
