@@ -99,9 +99,9 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
       }
 
       /// <summary>
-      /// Each destination variable holds its XML as text. When that text is empty, the value is
-      /// read from InnerXml and wrapped in an &lt;A&gt; root so LoadXml accepts several top-level
-      /// elements.
+      /// Each destination variable holds its XML as text. That text, or InnerXml when the text is
+      /// empty, is wrapped in an &lt;A&gt; root so LoadXml accepts several top-level elements; text
+      /// is written back without the root.
       /// </summary>
       private XmlNodeList Replace(XmlNodeList xmlSource, XmlNodeList xmlDestination)
       {
@@ -110,6 +110,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
          {
             XmlElement xmlEl = destination.OwnerDocument.CreateElement("Temp");
             string content = "";
+            bool textWrapped = false;
             if (string.IsNullOrEmpty(destination.InnerText))
             {
                xmlEl.InnerText = destination.InnerXml;
@@ -119,7 +120,8 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
             else
             {
                xmlEl.InnerText = destination.InnerText; //Because the innerText has the format of an xml without a root element we need to replace the innerText in a xml and then save it
-               content = xmlEl.InnerText;
+               content = "<A>" + xmlEl.InnerText + "</A>";
+               textWrapped = true;
             }
 
 
@@ -145,7 +147,15 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence
 
             StringWriter sw = new StringWriter(); //Because the innerText in the Task Sequence XML has the format of an xml without a root element we need to recreate the innerText to insert all the DellClientClientActions items
             XmlTextWriter xw = new XmlTextWriter(sw);
-            doc.WriteTo(xw);
+            if (textWrapped)
+            {
+               doc.DocumentElement.WriteContentTo(xw);
+            }
+            else
+            {
+               doc.WriteTo(xw);
+            }
+            xw.Flush();
             content = sw.ToString();
 
             // Assigning InnerText stores the serialized XML as escaped text, not as child

@@ -218,6 +218,7 @@ namespace Torritix.ConsolePlugins.Tests
             File.WriteAllText(template, @"<SmsTaskSequencePackage><SequenceData><sequence version='3.00'><group name='Deployment'><group name='Hardware'>
   <step name='Set BIOS package'><variable name='BIOSPackage'>OLD00001</variable><action>smsts.exe</action></step>
   <step name='Configure BIOS settings'><defaultVarList><variable name='DellClientClientActions'>&lt;Actions&gt;&lt;ResultCodes&gt;&lt;ResultCode Code='0' /&gt;&lt;/ResultCodes&gt;&lt;/Actions&gt;</variable></defaultVarList><action>old.bat</action></step>
+  <step name='Configure BIOS defaults'><defaultVarList><variable name='DellClientClientActions'>&lt;Options /&gt;&lt;ResultCodes /&gt;</variable></defaultVarList><action>defaults.bat</action></step>
 </group></group></sequence></SequenceData></SmsTaskSequencePackage>");
             File.WriteAllText(config, "<Configuration><CustomRebootOptions><PackageIdReplacement><Package ID='OLD00001' Title='ClientToolKit' /></PackageIdReplacement></CustomRebootOptions><ResultCodes /></Configuration>");
 
@@ -235,6 +236,8 @@ namespace Torritix.ConsolePlugins.Tests
             XmlDocument actions = new XmlDocument();
             actions.LoadXml(sequence.SelectSingleNode("//variable[@name='DellClientClientActions']").InnerText);
             Assert.Equal(new[] { "0", "119" }, actions.SelectNodes("//ResultCode/@Code").Cast<XmlNode>().Select(n => n.Value));
+            actions.LoadXml("<A>" + sequence.SelectSingleNode("//step[3]//variable").InnerText + "</A>");   // a value of several elements keeps them, without a root
+            Assert.Equal(new[] { "0", "119" }, actions.SelectNodes("/A/ResultCodes/ResultCode/@Code").Cast<XmlNode>().Select(n => n.Value));
             XmlDocument savedConfig = new XmlDocument();
             savedConfig.Load(config);
             Assert.Equal(new[] { "0", "119" }, savedConfig.SelectNodes("//ResultCodes/ResultCode/@Code").Cast<XmlNode>().Select(n => n.Value));
