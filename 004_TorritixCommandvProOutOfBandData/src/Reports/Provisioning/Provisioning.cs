@@ -46,10 +46,10 @@ namespace Torritix.Command.vProOutOfBand.Data.Reports.Provisioning
     public override string ToString()
     {
       // SystemInfo and ProvisioningInfo are not set by the constructor; logging this report before
-      // both are assigned throws NullReferenceException.
+      // both are assigned prints them as empty.
       return base.ToString() + Log.STR_DELIM
-          + "systemInfo: " + SystemInfo.ToString() + Log.STR_DELIM
-          + "provisioningInfo: " + ProvisioningInfo.ToString() + Log.CLASS_END;
+          + "systemInfo: " + SystemInfo + Log.STR_DELIM
+          + "provisioningInfo: " + ProvisioningInfo + Log.CLASS_END;
     }
 
     #endregion Constructors/Methods
