@@ -110,6 +110,12 @@ namespace Torritix.OutOfBand.Tests
             Assert.True(storage.UpdateTaskBegin(id));
             Assert.True(storage.UpdateTaskEnd(id));
             Assert.True(storage.UpdateTaskBegin(id));
+            int passwordId = storage.CreateTask(NewTask(new ConfigureBIOSPassword { AdminPasswordSet = true, AdminPassword = "Adm1n" }, When, "pc1.example.com"));
+            Assert.True(storage.UpdateTaskBegin(passwordId));
+            var password = (ConfigureBIOSPassword)storage.GetTask(passwordId);
+            password.AdminPasswordClear = true;
+            Assert.True(storage.UpdateTask(password));
+            Assert.True(((ConfigureBIOSPassword)storage.GetTask(passwordId)).AdminPasswordClear);
         }
 
         [Fact]

@@ -485,8 +485,10 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 if (configRec != null)
                 {
                     updateTaskRecord(dc, taskRec, task);
-                    // The two *_password_clear fields are set on create but not here, so an edit
-                    // keeps their stored values.
+                    // The two *_password_clear fields are set here as on create, so an edit
+                    // replaces their stored values.
+                    configRec.Admin_password_clear = BooleanToByte(task.AdminPasswordClear);
+                    configRec.System_password_clear = BooleanToByte(task.SystemPasswordClear);
                     configRec.Admin_password_set = (byte)(task.AdminPasswordSet ? 1 : 0);
                     configRec.Admin_password = task.AdminPasswordEncrypted;
                     configRec.Admin_password_length_set = (byte)(task.AdminPasswordLengthSet ? 1 : 0);
