@@ -235,6 +235,7 @@ namespace Torritix.OutOfBand.Tests
             Assert.Equal(new[] { "pc1.example.com" }, storage.GetSccmSystems().Select(s => s.NetworkAddress));
             storage.ClearTorritix_OOBSystems();
             Assert.Empty(storage.GetSccmSystems());
+            Assert.Equal("pc3", storage.SetSbsSystems(new List<DiscoveredSystem> { new DiscoveredSystem("pc3", "12.0.20", "10.0.0.3", null, null, null, null) }).Single().NetworkAddress);
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                     // Splits at the first dot only, so "pc1.sales.local" gives Host "pc1" and
                     // Domain "sales.local"; any further dots stay in the domain.
                     string[] NameParts = system.HostName.Split(new char[] { '.' }, 2);
-                    newSys.Domain = NameParts[1].ToString();
+                    newSys.Domain = (NameParts.Length > 1) ? NameParts[1].ToString() : "";
                     newSys.Host = NameParts[0].ToString();
                     newSys.Machine_model = "";
                     newSys.Last_updated = DateTime.Now;
