@@ -486,6 +486,11 @@ namespace RealVNC.VNCViewerControl
                 if (m.Msg == WM_KEYDOWN || m.Msg == WM_KEYUP ||
                     m.Msg == WM_SYSKEYDOWN || m.Msg == WM_SYSKEYUP)
                 {
+                    if (!viewerControl.ContainsFocus)
+                    {
+                        return false;
+                    }
+
                     // F8 toggles relative mode only while the monitor is on. The toggle runs
                     // before the scancode path, so with the scancode extension enabled F8 is also
                     // forwarded to the server.
@@ -877,7 +882,14 @@ namespace RealVNC.VNCViewerControl
         {
             // The clipboard needs an STA thread, which is why this runs on the control's thread
             // through BeginInvoke.
-            Clipboard.SetText(text);
+            if (string.IsNullOrEmpty(text))
+            {
+                Clipboard.Clear();
+            }
+            else
+            {
+                Clipboard.SetText(text);
+            }
         }
 
         // This callback is sent when the remote rotates the desktop
@@ -945,6 +957,7 @@ namespace RealVNC.VNCViewerControl
                 viewer.OnFillRectangleCallback -= new VNCViewerFillRectangleCallbackHandler(this.FillRectangleCallback);
                 viewer.OnRotationCallback -= new VNCViewerRotationCallbackHandler(this.RotationCallback);
                 #endregion
+                Application.RemoveMessageFilter(filter);
                 viewer.Stop();
                 viewer.Dispose();
                 viewer = null;
