@@ -291,10 +291,16 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                     string login = cmdLine.Substring("ikvm://".Length, i - "ikvm://".Length);
                     char[] delim = {':'};
                     string[] creds = login.Split(delim, StringSplitOptions.RemoveEmptyEntries);
-                    ls.Add("-user");
-                    ls.Add(creds[0]);
-                    ls.Add("-pass");
-                    ls.Add(creds[1]);
+                    if (creds.Length > 0)
+                    {
+                        ls.Add("-user");
+                        ls.Add(creds[0]);
+                    }
+                    if (creds.Length > 1)
+                    {
+                        ls.Add("-pass");
+                        ls.Add(creds[1]);
+                    }
 
                     login = login + "@";
                     cmdLine = cmdLine.Replace(login, string.Empty);
