@@ -1135,7 +1135,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                 {
                     this.Close();
                 }
-                else
+                else if (this._wsmanConfig != null)
                 {
                     this._wsmanConfig.ResetSession();
                 }
@@ -1393,7 +1393,10 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             if (connectForm.ShowDialog() == DialogResult.OK)
             {
                 this.startToolStripMenuItem.Enabled = Settings.Default.Host.Length > 0;
-                this._wsmanConfig.ResetSession();
+                if (this._wsmanConfig != null)
+                {
+                    this._wsmanConfig.ResetSession();
+                }
                 Start();
             }
             Log.Write(LogLevelEnum.INFO, "KVMVUE-OTS02", "Exiting tool strip menu");
@@ -1805,8 +1808,8 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                 string altImageFile = KVMSettings.IniFile;
                 // An image ending in ".iso" goes in the alternate slot with boot option "1". Any
                 // other image goes in the primary slot with boot option "0". The unused slot gets
-                // the INI file path. The test is case-sensitive, so ".ISO" takes the primary path.
-                if (Settings.Default.IDERImage.EndsWith(".iso"))
+                // the INI file path. The test ignores case, so ".ISO" also takes the alternate path.
+                if (Settings.Default.IDERImage.EndsWith(".iso", StringComparison.OrdinalIgnoreCase))
                 {
                     altImageFile = Settings.Default.IDERImage;
                     bootOption = "1";
