@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Security;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
@@ -42,7 +41,7 @@ namespace WSManAutomation
 
     public class WSManClass
     {
-        internal const int FlagUTF8 = 0x1, FlagCredUsernamePassword = 0x2, FlagSkipCACheck = 0x4, FlagSkipCNCheck = 0x8,
+        internal const int FlagUTF8 = 0x1, FlagCredUsernamePassword = 0x2,
             FlagUseDigest = 0x10, FlagUseKerberos = 0x20, FlagNoEncryption = 0x40, FlagEnableSPNServerPort = 0x80;
 
         /// <summary>connection null or empty: the local client configuration; else a WS-Man endpoint URL</summary>
@@ -61,8 +60,6 @@ namespace WSManAutomation
 
         public int SessionFlagUTF8() { return FlagUTF8; }
         public int SessionFlagCredUsernamePassword() { return FlagCredUsernamePassword; }
-        public int SessionFlagSkipCACheck() { return FlagSkipCACheck; }
-        public int SessionFlagSkipCNCheck() { return FlagSkipCNCheck; }
         public int SessionFlagUseDigest() { return FlagUseDigest; }
         public int SessionFlagUseKerberos() { return FlagUseKerberos; }
         public int SessionFlagNoEncryption() { return FlagNoEncryption; }
@@ -234,12 +231,6 @@ namespace WSManAutomation
             else if (scheme == "Negotiate")
             {
                 request.Credentials = CredentialCache.DefaultCredentials;
-            }
-            if (encrypted)
-            {
-                SslPolicyErrors ignored = ((_flags & WSManClass.FlagSkipCACheck) != 0 ? SslPolicyErrors.RemoteCertificateChainErrors : 0)
-                                        | ((_flags & WSManClass.FlagSkipCNCheck) != 0 ? SslPolicyErrors.RemoteCertificateNameMismatch : 0);
-                request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => (errors & ~ignored) == SslPolicyErrors.None;
             }
             byte[] data = Encoding.UTF8.GetBytes(envelope.OuterXml);
             request.ContentLength = data.Length;

@@ -239,7 +239,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             if (_session == null)
             {
                 IWSManConnectionOptions options = null;
-                int flags = _wsman.SessionFlagUTF8() | _wsman.SessionFlagSkipCNCheck() | _wsman.SessionFlagSkipCACheck();
+                int flags = _wsman.SessionFlagUTF8();
                 string host = Properties.Settings.Default.Host;
                 string username = Properties.Settings.Default.UserName;
                 string password = Properties.Settings.Default.Password;
