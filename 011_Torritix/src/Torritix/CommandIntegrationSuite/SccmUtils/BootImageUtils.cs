@@ -765,10 +765,11 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                     backgroundWorker.ReportProgress(90, new ProgressInformation("Distributing Package Content to Distribution Point(s) for package: " + bootImage.Name, "", 90));
                     packageMember = IntegrationKitUtilities.GetPackageByName(sccmObjectInstaller.Connection, bootImage.Name, IntegrationKitUtilities.PackageType.BOOT_IMAGE, bootImage.OSVersion.ToString());
 
-                    if (Array.FindAll(packageMember.PropertyNames, s => s.Equals("PackageID")) == null)
+                    if (packageMember == null || Array.FindAll(packageMember.PropertyNames, s => s.Equals("PackageID")).Length == 0)
                     {
                         Log.Write(LogLevelEnum.INFO, "SUTILS-CBI12",
                        "Error in retriving package ID");
+                        continue;
                     }
                     packageID = packageMember["PackageID"].StringValue;
                     ManageAndUpdatePackage(backgroundWorker, packageID, bootImage.Name, distributionPoints);
@@ -1136,6 +1137,8 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
 
                 backgroundWorker.ReportProgress(60,
                     new ProgressInformation("Wim not created.", result.Text, errorMessages,60));
+
+                throw new Exception("Failed to create WIM: " + bootImageName);
             }
         }
 
