@@ -259,7 +259,10 @@ exit /b %RC%
             // The display name and the unique name are set to the same value. Later lookups go by
             // PackageName, while reports use UniquePackageName.
             objCCTKSoftwarePackage.PackageName = objCCTKSoftwarePackage.UniquePackageName = packageName;
-            objCCTKSoftwarePackage.VersionInfo = new Version(version);
+            if (!string.IsNullOrEmpty(version))
+            {
+                objCCTKSoftwarePackage.VersionInfo = new Version(version);
+            }
 
             Log.Write(LogLevelEnum.Verbose1, "SUTILS-PIN02", "Successfully retrieved package information");
             Log.Write(LogLevelEnum.Verbose2, "SUTILS-PIN03", string.Format("Package name: {0}", objCCTKSoftwarePackage.PackageName));
@@ -393,10 +396,11 @@ exit /b %RC%
         /// </summary>
         public String DeleteCCTKPackageXML(CCTKPackage cctkPackage)
         {
-            string packageContent = _CCTKCreatePackageTemplate;
+            string packageContent = _CCTKDeletePackageTemplate;
             packageContent = packageContent.Replace(@"%CCTKPACKAGENAME%", cctkPackage.PackageName.ToString())
                                                 .Replace(@"%VERSION%", cctkPackage.VersionInfo.ToString())
-                                                .Replace(@"%SOURCEPATH%", cctkPackage.PkgSourcePath);
+                                                .Replace(@"%SOURCEPATH%", cctkPackage.PkgSourcePath)
+                                                .Replace(@"%DESCRIPTION%", PROGRAM_DESCRIPTION + " provides system configuration abilities for Torritix client systems");
 
             FileInfo file = new FileInfo(Path.GetTempFileName());
             file.MoveTo(file.FullName.Replace(".tmp", ".xml"));
@@ -458,7 +462,8 @@ exit /b %RC%
                 package = package.Replace("%EXISTINGPACKAGEID%", packageID)
                                  .Replace("%PROGRAMNAME%", "Self-Contained Executable Launcher")
                                  .Replace("%COMMAND%", objCCTKSoftwarePackage.CommandLineToLaunch)
-                                 .Replace("%DESCRIPTION%", PROGRAM_DESCRIPTION + " program launcher");
+                                 .Replace("%DESCRIPTION%", PROGRAM_DESCRIPTION + " program launcher")
+                                 .Replace("%WORKINGDIRECTORY%", string.Empty);
 
                 FileInfo file = new FileInfo(Path.GetTempFileName());
                 file.MoveTo(file.FullName.Replace(".tmp", ".xml"));
