@@ -1154,7 +1154,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
             foreach (CabDriverInformation cabDriverInformation in selectedCabDrivers)
             {
                 // type\cpu
-                String filter = @"\" + driverPackageList[0].Platform.Trim() + @"\" + driverPackageList[0].OSType.Trim() + @"\" + cabDriverInformation.Architecture.Trim();
+                String filter = @"\" + driverPackageList[0].Platform.Trim() + @"\" + cabDriverInformation.OSType.Trim() + @"\" + cabDriverInformation.Architecture.Trim();
                 // First pass.
                 ExtractAllFromCab(cabInformation.FileName, tempDirectory, extractionPercentage, backgroundWorker, filter);
 
@@ -1162,7 +1162,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                 if (!Directory.Exists(Path.Combine(tempDirectory, filter)))
                 {
                     // windows 10, windows 8
-                    filter = driverPackageList[0].Platform.Trim() + @"\" + driverPackageList[0].OSType.Trim() + @"\" + cabDriverInformation.Architecture.Trim();
+                    filter = driverPackageList[0].Platform.Trim() + @"\" + cabDriverInformation.OSType.Trim() + @"\" + cabDriverInformation.Architecture.Trim();
                     // Every fallback pass re-extracts into the same temp folder, so files matched
                     // by earlier filters are written again.
                     ExtractAllFromCab(cabInformation.FileName, tempDirectory, extractionPercentage, backgroundWorker, filter);
@@ -1171,7 +1171,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                     if (!Directory.Exists(Path.Combine(tempDirectory, filter)))
                     {
                         // Windows 7
-                        filter = driverPackageList[0].OSType.Trim() + @"\" + cabDriverInformation.Architecture.Trim(); 
+                        filter = cabDriverInformation.OSType.Trim() + @"\" + cabDriverInformation.Architecture.Trim(); 
                         // Last fallback: type\arch only.
                         ExtractAllFromCab(cabInformation.FileName, tempDirectory, extractionPercentage, backgroundWorker, filter);
 
