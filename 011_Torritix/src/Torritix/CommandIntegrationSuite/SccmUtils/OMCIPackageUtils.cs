@@ -407,7 +407,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                 string ExistingPackageID = Package["PackageID"].StringValue;
                 Log.Write(LogLevelEnum.Information, "SUTILS-PPP06", string.Format("Package ID: {0}", ExistingPackageID));
                 xmlTemplate = xmlTemplate.Replace("%EXISTINGPACKAGEID%", ExistingPackageID).Replace("%PROGRAMNAME%", "Torritix Command | Monitor Launcher").Replace("%COMMAND%", objOMCISoftwarePackage.CommandLineToLaunch)
-                .Replace("%DESCRIPTION%", "Torritix Command | Monitor program launcher");
+                .Replace("%DESCRIPTION%", "Torritix Command | Monitor program launcher").Replace("%WORKINGDIRECTORY%", string.Empty);
 
                 Log.Write(LogLevelEnum.Information, "SUTILS-PPP07", "Creating temp XML file");
                 FileInfo file = new FileInfo(Path.GetTempFileName());
