@@ -122,12 +122,12 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
         }
 
         /// <summary>
-        /// The commit argument is not passed on; the unmount call always receives true.
+        /// The commit argument is passed on to the unmount call.
         /// </summary>
         public bool UnMountWim(string mountPath, bool commit)
         {
             Log.Debug("SUTILS-UMW01: Unmount WIM file");
-            if (UnMountWimFile(mountPath, true) == InstallerReturnValue.Success)
+            if (UnMountWimFile(mountPath, commit) == InstallerReturnValue.Success)
             {
                 Log.Debug("SUTILS-UMW02: USccmObjectInstallerTorritixExtensions - Sucessfully unmounted WIM");
                 return true;
