@@ -84,17 +84,16 @@ namespace Torritix.Command.Warranty.DataObject
         public TypeOfEntitlement Entitlement { get; set; }
 
         /// <summary>
-        /// Values are inserted without escaping, so a quote or backslash in a description or
-        /// provider yields invalid JSON. DaysLeft is written as a quoted string, and the dates use
+        /// String values are escaped for JSON. DaysLeft is written as a quoted string, and the dates use
         /// the current culture's DateTime format.
         /// </summary>
         public String ToJSON()
         {
             StringBuilder tmpBuilder = new StringBuilder();
             tmpBuilder.Append("{ ");
-            tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "ServiceLevelCode", ServiceLevelCode));
-            tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "ServiceLevelDescription", ServiceLevelDescription));
-            tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "Provider", Provider));
+            tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "ServiceLevelCode", EscapeJson(ServiceLevelCode)));
+            tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "ServiceLevelDescription", EscapeJson(ServiceLevelDescription)));
+            tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "Provider", EscapeJson(Provider)));
             tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "StartDate", StartDate));
             tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "EndDate", EndDate));
             tmpBuilder.Append(string.Format("\"{0}\": \"{1}\", ", "DaysLeft", DaysLeft));
@@ -104,9 +103,21 @@ namespace Torritix.Command.Warranty.DataObject
             return (tmpBuilder.ToString());
         }
 
+        internal static string EscapeJson(string value)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in value)
+            {
+                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+                else if (c < ' ') sb.Append(string.Format("\\u{0:x4}", (int)c));
+                else sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         /// <summary>
         /// Null or whitespace values become a self-closing tag such as &lt;Provider/&gt;. A null or
-        /// empty name returns null, which StringBuilder.Append ignores. Values are not XML-escaped.
+        /// empty name returns null, which StringBuilder.Append ignores. Values are XML-escaped.
         /// </summary>
         private String GetXmlTag(String name, object valueObject)
         {
@@ -122,7 +133,7 @@ namespace Torritix.Command.Warranty.DataObject
 
                 if ( ! string.IsNullOrWhiteSpace(val) )
                 {
-                    rslt = String.Format("<{0}>{1}</{0}>", name, val);
+                    rslt = String.Format("<{0}>{1}</{0}>", name, System.Security.SecurityElement.Escape(val));
                 }
                 else
                 {
