@@ -174,12 +174,12 @@ namespace Torritix.Command.Warranty.DataObject
         {
             StringBuilder tmpBuilder = new StringBuilder();
             tmpBuilder.Append("{ \"Asset\": { ");
-            tmpBuilder.Append (string.Format (JSON_FORMAT, "ServiceTag", ServiceTag));
-            tmpBuilder.Append (string.Format (JSON_FORMAT, "SystemID", SystemID));
-            tmpBuilder.Append (string.Format (JSON_FORMAT, "Buid", Buid));
-            tmpBuilder.Append (string.Format (JSON_FORMAT, "Region", Region));
-            tmpBuilder.Append (string.Format (JSON_FORMAT, "LOB", SystemType));
-            tmpBuilder.Append (string.Format (JSON_FORMAT, "SystemModel", SystemModel));
+            tmpBuilder.Append (string.Format (JSON_FORMAT, "ServiceTag", EntitlementObject.EscapeJson(ServiceTag)));
+            tmpBuilder.Append (string.Format (JSON_FORMAT, "SystemID", EntitlementObject.EscapeJson(SystemID)));
+            tmpBuilder.Append (string.Format (JSON_FORMAT, "Buid", EntitlementObject.EscapeJson(Buid)));
+            tmpBuilder.Append (string.Format (JSON_FORMAT, "Region", EntitlementObject.EscapeJson(Region)));
+            tmpBuilder.Append (string.Format (JSON_FORMAT, "LOB", EntitlementObject.EscapeJson(SystemType)));
+            tmpBuilder.Append (string.Format (JSON_FORMAT, "SystemModel", EntitlementObject.EscapeJson(SystemModel)));
             // The date uses the current culture's DateTime.ToString, so the text differs between
             // machines and is not an ISO date.
             tmpBuilder.Append (string.Format (JSON_FORMAT, "SystemShipDate", SystemShipDate));
@@ -219,8 +219,8 @@ namespace Torritix.Command.Warranty.DataObject
 
 
         /// <summary>
-        /// This duplicates EntitlementObject.GetXmlTag: whitespace values become self-closing tags
-        /// and values are not escaped.
+        /// This duplicates EntitlementObject.GetXmlTag: whitespace values become self-closing tags.
+        /// Values are XML-escaped here.
         /// </summary>
         private String GetXmlTag(String name, object valueObject)
         {
@@ -236,7 +236,7 @@ namespace Torritix.Command.Warranty.DataObject
 
                 if ( ! string.IsNullOrWhiteSpace(val) )
                 {
-                    rslt = String.Format("<{0}>{1}</{0}>", name, val);
+                    rslt = String.Format("<{0}>{1}</{0}>", name, System.Security.SecurityElement.Escape(val));
                 }
                 else
                 {

@@ -16,11 +16,11 @@ namespace Torritix.Framework.Tests
         {
             var warranty = new WarrantyObject
             {
-                ServiceTag = "ABC1234", SystemID = null, Region = "EMEA", SystemType = "Meridian", SystemModel = "M7450",
+                ServiceTag = "ABC1234", SystemID = null, Region = "EMEA", SystemType = "Meridian", SystemModel = "M7450 14\" & Dock",
                 SystemShipDate = new DateTime(2015, 3, 4),
                 Entitlements = new List<EntitlementObject>
                 {
-                    new EntitlementObject { ServiceLevelCode = "ND", Provider = "ACME", StartDate = new DateTime(2015, 3, 4),
+                    new EntitlementObject { ServiceLevelCode = "ND", ServiceLevelDescription = "Parts & Labour", Provider = "ACME", StartDate = new DateTime(2015, 3, 4),
                         EndDate = new DateTime(2018, 3, 4), DaysLeft = 0, Entitlement = TypeOfEntitlement.Expired },
                     null,
                     new EntitlementObject { ServiceLevelCode = "PS", DaysLeft = 120, Entitlement = TypeOfEntitlement.Active }
@@ -31,6 +31,8 @@ namespace Torritix.Framework.Tests
             doc.LoadXml(warranty.ToXML());
             Assert.Equal("ABC1234", doc.SelectSingleNode("/Asset/ServiceTag").InnerText);
             Assert.Equal("Meridian", doc.SelectSingleNode("/Asset/LOB").InnerText);
+            Assert.Equal("M7450 14\" & Dock", doc.SelectSingleNode("/Asset/SystemModel").InnerText);
+            Assert.Equal("Parts & Labour", doc.SelectSingleNode("/Asset/Entitlement[1]/ServiceLevelDescription").InnerText);
             Assert.Equal("", doc.SelectSingleNode("/Asset/SystemID").InnerXml);
             Assert.Equal(2, doc.SelectNodes("/Asset/Entitlement").Count);
             Assert.Equal("Active", doc.SelectSingleNode("/Asset/Entitlement[2]/EntitlementType").InnerText);
@@ -38,6 +40,7 @@ namespace Torritix.Framework.Tests
             var json = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(warranty.ToJSON());
             var asset = (Dictionary<string, object>)json["Asset"];
             Assert.Equal("EMEA", asset["Region"]);
+            Assert.Equal("M7450 14\" & Dock", asset["SystemModel"]);
             var entitlements = (object[])asset["Entitlements"];
             Assert.Equal(2, entitlements.Length);
             Assert.Equal("120", ((Dictionary<string, object>)entitlements[1])["DaysLeft"]);
