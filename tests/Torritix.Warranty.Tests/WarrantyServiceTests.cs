@@ -123,6 +123,7 @@ namespace Torritix.Warranty.Tests
             completed = Run(new[] { "ABC1234" }, 0, s => s.SecondsBetweenRetries = 1, out batches, out service, reuse: service);   // the next retrieval runs
             Assert.Equal(WarrantyEventArgs.WarrantyEvents.Success, completed.Status);
             Assert.Contains("ABC1234", service.WarrantyInfo.Select(w => w.ServiceTag));
+            Assert.DoesNotContain("DEF5678", service.WarrantyInfo.Select(w => w.ServiceTag));   // the cancelled run's queue is not carried over
         }
     }
 }

@@ -364,6 +364,7 @@ namespace Torritix.Command.Warranty.Service
             Log.Write(LogLevelEnum.DEBUG, "WARRSRV-SWR01", "Queueing service tags for warranty information retrieval");
             lock (_jobQueue)
             {
+                _jobQueue.Clear();
                 foreach (string serviceTag in serviceTags)
                 {
                     _jobQueue.Enqueue(serviceTag);
