@@ -33,9 +33,9 @@ namespace Torritix.Command.vProOutOfBand.Core
             Data.Storage.Storage utilStorage = new Data.Storage.Storage(true);
             // The returned connection is dereferenced below with no null check, so GetConnection
             // must always return an instance.
-            Connection usernames = utilStorage.GetConnection();
+            Connection connection = utilStorage.GetConnection();
             //Check for system stored credentials
-            if ((string.IsNullOrEmpty(usernames.WinUsername)) && (string.IsNullOrEmpty(usernames.WinPassword)) && (string.IsNullOrEmpty(usernames.Username)) && (string.IsNullOrEmpty(usernames.Password)))
+            if ((string.IsNullOrEmpty(connection.WinUsername)) && (string.IsNullOrEmpty(connection.WinPassword)) && (string.IsNullOrEmpty(connection.Username)) && (string.IsNullOrEmpty(connection.Password)))
             {
                 // False only when all four Windows and AMT credential fields are null or empty;
                 // any single filled field counts as stored credentials.

@@ -143,16 +143,16 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 return false;
             }
 
-            var systemRecord = getTaskRecord(dc, taskID);
-            if (systemRecord != null)
+            var task = getTaskRecord(dc, taskID);
+            if (task != null)
             {
                 // Only a task that is runnable, running or pending can become canceled. Any other
                 // status, or a missing task, leaves the row untouched and returns false.
-                if (systemRecord.Status == (byte) TaskStatusCode.Runnable ||
-                    systemRecord.Status == (byte) TaskStatusCode.Running ||
-                    systemRecord.Status == (byte) TaskStatusCode.Pending)
+                if (task.Status == (byte) TaskStatusCode.Runnable ||
+                    task.Status == (byte) TaskStatusCode.Running ||
+                    task.Status == (byte) TaskStatusCode.Pending)
                 {
-                    systemRecord.Status = (byte) TaskStatusCode.Canceled;
+                    task.Status = (byte) TaskStatusCode.Canceled;
                     Log.Write(LogLevelEnum.Trace, "STORG-CCT1: Changing task status to canceled");
                     success = submitChanges(dc);
                 }

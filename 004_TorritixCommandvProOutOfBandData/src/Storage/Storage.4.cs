@@ -179,17 +179,17 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
             TorritixAMTPlugin dc = CreateDataContext();
             // COUNT(*) returns a single row; the loop keeps the last value and yields 0 if no row
             // comes back.
-            IEnumerable<int> count =
+            IEnumerable<int> result =
                 dc.ExecuteQuery<int>(
                     "SELECT COUNT(*) FROM Torritix_OOBCertificateLocation");
 
-            int x = 0;
-            foreach (int rec in count)
+            int count = 0;
+            foreach (int rec in result)
             {
-                x = rec;
+                count = rec;
 
             }
-            return x;
+            return count;
         }
         public void addCertificateLocationTable()
         {

@@ -293,10 +293,10 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                     }
                     // Check if we need to run scripts to create new database or upgrade 
                     // existing database (in SCCM environment)
-                    IEnumerable<int> result1 = dc.ExecuteQuery<int>(CheckDatabaseVersionSql);
+                    IEnumerable<int> versionTableCount = dc.ExecuteQuery<int>(CheckDatabaseVersionSql);
                     // A value of 1 means the version table is present. First throws on an empty
                     // result, and that exception is caught below, which makes initialisation fail.
-                    bool bPatchNotApplied = (result1.First() == 1) ? false : true;
+                    bool bPatchNotApplied = (versionTableCount.First() == 1) ? false : true;
                     if (bPatchNotApplied)
                     {
                         // On SQL Server Compact neither branch runs any script, so only the

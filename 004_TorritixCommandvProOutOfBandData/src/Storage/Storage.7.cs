@@ -531,11 +531,10 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
         ///////////////////////////////////////////
         private void Sleep(int min, int max, string msgDebug)
         {
-            Random randomMsec =  new Random();
+            Random random =  new Random();
             // The upper bound of Random.Next is exclusive, so the delay is at least min and less
             // than max milliseconds.
-            var ticks = randomMsec.Next(min, max);
-            System.Threading.Thread.Sleep(ticks);
+            System.Threading.Thread.Sleep(random.Next(min, max));
         }
         #endregion
         ///////////////////////////////////////////
