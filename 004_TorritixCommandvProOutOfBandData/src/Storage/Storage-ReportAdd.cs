@@ -31,7 +31,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 // addresses are skipped silently, so the result may hold fewer reports than
                 // addresses given.
                 if (systemRec != null &&
-                    systemRec.Initialized == 1)
+                    systemRec.Initialized == (byte)Tasks.InitializeStat.Initialized)
                 {
                     Torritix_OOBProvisioningReports provRec = this.getProvisioningReportRecord(dc, systemRec.Pk_id);
                     if (provRec != null)
@@ -45,7 +45,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                         // Enum.ToObject accepts any stored byte, even one with no named member, so
                         // an unknown mode passes through as a raw numeric value rather than
                         // failing.
-                        provRep.ProvisioningInfo.Mode = (ProvisioningMode)System.Enum.ToObject(typeof(ProvisioningMode), (object)provRec.Mode);
+                        provRep.ProvisioningInfo.Mode = (ProvisioningMode)System.Enum.ToObject(typeof(ProvisioningMode), provRec.Mode);
                         provRep.ProvisioningInfo.IpAddress = provRec.Ip_address;
                         provRep.ProvisioningInfo.Fqdn = provRec.Fqdn;
                         // Prov_date is nullable in the record; .Value throws when the column is
@@ -57,7 +57,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                         provRep.ProvisioningInfo.Dns = (provRec.Dns != 0) || provRec.Dns == null;
                         provRep.ProvisioningInfo.HostInitiated = (provRec.Host_initiated != 0 || provRec.Host_initiated == null);
                         provRep.ProvisioningInfo.HashData = provRec.Hash_data;
-                        provRep.ProvisioningInfo.hashAlgorithm = (HashAlgorithmType)System.Enum.ToObject(typeof(HashAlgorithmType), (object)provRec.Hash_algorithm);
+                        provRep.ProvisioningInfo.hashAlgorithm = (HashAlgorithmType)System.Enum.ToObject(typeof(HashAlgorithmType), provRec.Hash_algorithm);
                         provRep.ProvisioningInfo.IsDefault = (provRec.Is_default != 0 || provRec.Is_default == null);
                         provRep.ProvisioningInfo.CaSerialNumber = provRec.Ca_serial_number;
                         provRep.ProvisioningInfo.TimeValidityPass = (provRec.Time_validity_pass != 0 || provRec.Time_validity_pass == null);
@@ -139,7 +139,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
             {
                 Torritix_OOBSystems systemRec = this.getSystemRecord(dc, networkAddress);
                 if (systemRec != null &&
-                    systemRec.Initialized == 1)
+                    systemRec.Initialized == (byte)Tasks.InitializeStat.Initialized)
                 {
                     IEnumerable<Torritix_OOBBatteryReports> reportRecs = this.getBatteryReportRecords(dc, systemRec.Pk_id);
 
@@ -206,7 +206,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 
                 Torritix_OOBSystems systemRec = this.getSystemRecord(dc, networkAddress);
                 if (systemRec != null &&
-                    systemRec.Initialized == 1)
+                    systemRec.Initialized == (byte)Tasks.InitializeStat.Initialized)
                 {
                     IEnumerable<Torritix_OOBHwCdDvdReports> cdDvdRecs = this.getHwCdDvdReportRecords(dc, systemRec.Pk_id);
                     IEnumerable<Torritix_OOBHwHddReports> hddRecs = this.getHwHddReportRecords(dc, systemRec.Pk_id);
@@ -461,22 +461,18 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
         #region IntelManageability Report
         private Torritix_OOBIntelManageabilityReports getIntelManageabilityReportRecord(TorritixAMTPlugin dc, int systemID)
         {
-            Torritix_OOBIntelManageabilityReports rec = null;
             // SingleOrDefault throws if more than one row has this system id, so the table is
             // expected to hold at most one per system.
-            rec = dc.Torritix_OOBIntelManageabilityReports.SingleOrDefault(r => r.Fk_system_id == systemID);                
-            return rec;
+            return dc.Torritix_OOBIntelManageabilityReports.SingleOrDefault(r => r.Fk_system_id == systemID);
         }                
         #endregion
 
         #region Provisioning Report
         private Torritix_OOBProvisioningReports getProvisioningReportRecord(TorritixAMTPlugin dc, int systemID)
         {
-            Torritix_OOBProvisioningReports rec = null;
             // SingleOrDefault throws if more than one provisioning row shares this system id;
             // setContentProvisioning reuses the existing row to keep it to one.
-            rec = dc.Torritix_OOBProvisioningReports.SingleOrDefault(r => r.Fk_system_id == systemID);
-            return rec;
+            return dc.Torritix_OOBProvisioningReports.SingleOrDefault(r => r.Fk_system_id == systemID);
         }
         #endregion
 

@@ -143,7 +143,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
             return new Torritix_OOBTasks()
             {
                 Type = (byte)task.TaskType,
-                Status = 2,
+                Status = (byte)TaskStatusCode.Pending,
                 Execution_time = 0,
                 Description = task.Description,
                 Client_name = task.ClientName,
@@ -253,7 +253,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 // Service tag, asset tag, versions, model, type and OS are overwritten even with
                 // null or empty values, unlike host and domain below.
                 systemRec.Last_updated = DateTime.Now;
-                systemRec.Initialized = 1;
+                systemRec.Initialized = (byte)InitializeStat.Initialized;
                 systemRec.Service_tag = systemInfo.ServiceTag;
                 systemRec.Asset_tag = systemInfo.AssetTag;
                 // Overwrite the existing hostname only when the retrieved hostname is not empty
@@ -326,7 +326,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
             IEnumerable<Torritix_OOBBootDevices> boots = getBootDeviceRecords(dc, configRec.Pk_id);
             // The config row is queued for delete before its device rows; both are only queued
             // here and go out together at the next submit. A task with no boot config record gives
-            // a null configRec and line 298 throws.
+            // a null configRec and the getBootDeviceRecords call above throws.
             dc.Torritix_OOBBootConfigs.DeleteOnSubmit(configRec);
             if (boots != null && boots.Count() > 0)
             {

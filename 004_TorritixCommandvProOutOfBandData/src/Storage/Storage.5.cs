@@ -248,8 +248,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                     else
                     {
                         // Connecting to SQL CE
-                        SqlCeConnection patchConnection = new SqlCeConnection(DBConnection);
-                        dc = new TorritixAMTPlugin(patchConnection);
+                        dc = new TorritixAMTPlugin(new SqlCeConnection(DBConnection));
                     }
                 }
                 else

@@ -434,7 +434,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                                                           + Log.STR_DELIM + "fileSystem: " + fileSystem);
 
             bool result = false;
-            int returnValue = -1;
+            int returnValue = FORMAT_UNDEFINED;
 
             if (usbDrive.EndsWith("\\"))
             {
@@ -564,8 +564,7 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
 
         private bool TaskListTableExists()
         {
-            bool Result = true;
-            return Result;
+            return true;
         }
 
         public int getTaskListTableCount()
