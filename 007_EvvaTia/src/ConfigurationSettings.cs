@@ -57,13 +57,13 @@ namespace EvvaTia
 
             // Only the keys that have a prompt are read, so registry values outside this set are
             // never loaded.
-            foreach (String rootKey in _userPromptDictionary.Keys)
+            foreach (String settingName in _userPromptDictionary.Keys)
             {
                 String value = String.Empty;
 
                 // Every key is read from the one fixed registry path; a key holding an empty
                 // string counts as absent.
-                value = ProgramConfigData.GetStringFromRegistryOrDefault(@"HKCU\Software\Torritix\Warranty", rootKey, String.Empty);
+                value = ProgramConfigData.GetStringFromRegistryOrDefault(@"HKCU\Software\Torritix\Warranty", settingName, String.Empty);
                 if (!String.IsNullOrEmpty(value))
                 {
                     // Stays null when nothing is found, so callers can tell "no settings" apart
@@ -73,13 +73,13 @@ namespace EvvaTia
                         settingsDictionary = new Dictionary<String, String>();
                     }
 
-                    settingsDictionary[rootKey] = value;
+                    settingsDictionary[settingName] = value;
 
                     // Values whose key contains "password" in any case are kept out of the log;
                     // this also holds for keys added later.
-                    if (!rootKey.ToLowerInvariant().Contains(SETUP_CONFIG_CONSTANT_PASSWORD.ToLowerInvariant()))
+                    if (!settingName.ToLowerInvariant().Contains(SETUP_CONFIG_CONSTANT_PASSWORD.ToLowerInvariant()))
                     {
-                        Log.Write(LogLevelEnum.Verbose, "CONSETT-RCR02", String.Format("Configuration setting from registry: {0}={1}", rootKey, value));
+                        Log.Write(LogLevelEnum.Verbose, "CONSETT-RCR02", String.Format("Configuration setting from registry: {0}={1}", settingName, value));
                     }
                 }
             }
@@ -223,11 +223,9 @@ namespace EvvaTia
             {
                 String yesValue = SETUP_CONFIG_CONSTANT_YES.ToLowerInvariant();
                 String noValue = SETUP_CONFIG_CONSTANT_NO.ToLowerInvariant();
-                Boolean keepLooping = false;
+                Boolean validAnswerReceived = false;
 
-                // The flag is set to true to leave the loop, so despite its name it means "valid
-                // answer received".
-                while(!keepLooping)
+                while(!validAnswerReceived)
                 {
                     PromptUser(settingsDictionary, dictionaryKey);
 
@@ -241,10 +239,10 @@ namespace EvvaTia
                             // Stored in lower case so later checks can compare against "no"
                             // exactly.
                             settingsDictionary[dictionaryKey] = tempValue;
-                            keepLooping = true;
+                            validAnswerReceived = true;
                         }
                     }
-                    if (!keepLooping)
+                    if (!validAnswerReceived)
                     {
                         Console.WriteLine();
                         Console.WriteLine("Invalid value! Enter either {0} or {1}.", yesValue, noValue);

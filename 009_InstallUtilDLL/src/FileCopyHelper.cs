@@ -95,10 +95,10 @@ namespace InstallUtilDLL
 			// Only files at this level are copied; subfolders are not entered.
 			if (!destDir.StartsWith(Path.DirectorySeparatorChar.ToString()))
 			{
-				foreach (FileInfo subDir in directoryInfo.GetFiles())
+				foreach (FileInfo file in directoryInfo.GetFiles())
 				{
-					fi = new FileInfo(subDir.FullName);
-					destinationPath = destDir + Path.DirectorySeparatorChar + subDir.Name;
+					fi = new FileInfo(file.FullName);
+					destinationPath = destDir + Path.DirectorySeparatorChar + file.Name;
 					if (Environment.Is64BitOperatingSystem)
 					{
 						//64 bit process

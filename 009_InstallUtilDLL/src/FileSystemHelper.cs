@@ -6,17 +6,16 @@ namespace InstallUtilDLL
     class FileSystemHelper
     {
         /// <summary>
-        /// The parameter holds a directory path, not a file name; creating one that already exists
-        /// is not an error.
+        /// Creating a directory that already exists is not an error.
         /// </summary>
-        public static void CreateDirectory(string destinationFileName)
+        public static void CreateDirectory(string directoryPath)
         {
             // set up for WOW64 redirection if we are on a 64-bit OS
             if (Environment.Is64BitOperatingSystem)
             {
                 if (8 == IntPtr.Size) //64-bit process
                 {
-                    Directory.CreateDirectory(destinationFileName);
+                    Directory.CreateDirectory(directoryPath);
                 }
                 else if (4 == IntPtr.Size) //32-bit process on 64-bit OS
                 {
@@ -27,7 +26,7 @@ namespace InstallUtilDLL
                     // file write fails instead.
                     if (wowStatus)
                     {
-                        Directory.CreateDirectory(destinationFileName);
+                        Directory.CreateDirectory(directoryPath);
                     }
 
                     //Revert back to previous value
@@ -36,7 +35,7 @@ namespace InstallUtilDLL
             }
             else //32-bit or 64-bit process on 32-bit OS
             {
-                Directory.CreateDirectory(destinationFileName);
+                Directory.CreateDirectory(directoryPath);
             }
         }
     }

@@ -104,41 +104,38 @@ namespace InstallUtilDLL
 			return registryValue;
 		}
 
-		/// <summary>
-		/// The parameter names are swapped: keyName is the key path and subKey is the value name.
-		/// </summary>
-		private void WriteReg64(RegistryHive hive, string subKey, string keyName, RegistryValueKind keyType, string registryKeyValue)
+		private void WriteReg64(RegistryHive hive, string valueName, string keyPath, RegistryValueKind keyType, string registryKeyValue)
 		{
 			RegistryKey localMachineHive = RegistryKey.OpenBaseKey(hive, RegistryView.Registry64);
-			RegistryKey subkeyLocalMachine = localMachineHive.OpenSubKey(keyName, true);
+			RegistryKey subkeyLocalMachine = localMachineHive.OpenSubKey(keyPath, true);
 			if (subkeyLocalMachine != null)
 			{
 				// A DWord value is given as a string here, e.g. "768"; SetValue converts it and
 				// throws if it cannot be converted to an int.
-				subkeyLocalMachine.SetValue(subKey.Trim(), registryKeyValue, keyType);
+				subkeyLocalMachine.SetValue(valueName.Trim(), registryKeyValue, keyType);
 			}
 			else
 			{
-				RegistryKey orgKey = localMachineHive.CreateSubKey(keyName);
+				RegistryKey orgKey = localMachineHive.CreateSubKey(keyPath);
 
-				orgKey.SetValue(subKey.Trim(), registryKeyValue, keyType);
+				orgKey.SetValue(valueName.Trim(), registryKeyValue, keyType);
 			}
 		}
 
-		private void WriteReg32(RegistryHive hive, string subKey, string keyName, RegistryValueKind keyType, string registryKeyValue)
+		private void WriteReg32(RegistryHive hive, string valueName, string keyPath, RegistryValueKind keyType, string registryKeyValue)
 		{
 			RegistryKey localMachineHive = RegistryKey.OpenBaseKey(hive, RegistryView.Registry32);
-			RegistryKey subkeyLocalMachine = localMachineHive.OpenSubKey(keyName, true);
+			RegistryKey subkeyLocalMachine = localMachineHive.OpenSubKey(keyPath, true);
 
 			if (subkeyLocalMachine != null)
 			{
-				subkeyLocalMachine.SetValue(subKey.Trim(), registryKeyValue, keyType);
+				subkeyLocalMachine.SetValue(valueName.Trim(), registryKeyValue, keyType);
 			}
 			else
 			{
-				RegistryKey orgKey = localMachineHive.CreateSubKey(keyName);
+				RegistryKey orgKey = localMachineHive.CreateSubKey(keyPath);
 
-				orgKey.SetValue(subKey.Trim(), registryKeyValue, keyType);
+				orgKey.SetValue(valueName.Trim(), registryKeyValue, keyType);
 			}
 		}
 

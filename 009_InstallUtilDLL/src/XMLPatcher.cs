@@ -83,12 +83,12 @@ namespace InstallUtilDLL
                 foreach (XmlNode pNode in pParentNode.ChildNodes)
                 {
                     bool alreadyVisited=false;
-                    foreach (XmlNode _pNode in  _ParentNode.ChildNodes)
+                    foreach (XmlNode outputNode in  _ParentNode.ChildNodes)
                     {
                         // This assumes every child has a first child; empty elements make
                         // FirstChild null and throw. Matching against nodes already written stops
                         // patch entries from being added twice.
-                        if (_pNode.FirstChild.InnerText == pNode.FirstChild.InnerText)
+                        if (outputNode.FirstChild.InnerText == pNode.FirstChild.InnerText)
 	                    {
 		                    alreadyVisited =true;
 	                    }

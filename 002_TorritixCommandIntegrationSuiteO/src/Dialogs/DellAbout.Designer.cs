@@ -47,7 +47,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence.Dialogs
          // textBoxFormHeader
          // 
          resources.ApplyResources(this.textBoxFormHeader, "textBoxFormHeader");
-         this.textBoxFormHeader.Click += new System.EventHandler(this.textBoxFormHeader_TextChanged);
+         this.textBoxFormHeader.Click += new System.EventHandler(this.textBoxFormHeader_Click);
          // 
          // buttonOK
          // 
@@ -111,7 +111,7 @@ namespace Torritix.CommandIntegrationSuite.OsdTaskSequence.Dialogs
          System.Diagnostics.Process.Start(Properties.Resources.About_LogoLink);
       }
 
-      private void textBoxFormHeader_TextChanged(object sender, EventArgs e)
+      private void textBoxFormHeader_Click(object sender, EventArgs e)
       {
          System.Diagnostics.Process.Start(Properties.Resources.About_ProductLink);
       }
