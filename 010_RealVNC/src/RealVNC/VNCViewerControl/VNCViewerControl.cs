@@ -510,17 +510,17 @@ namespace RealVNC.VNCViewerControl
                         return false;
                     }
 
-                    uint wparam;
+                    uint keyLParam;
                     unsafe
                     {
                         // For key messages lParam carries the scancode, extended-key bit and
                         // transition flags. It is reinterpreted bit-for-bit as an unsigned 32-bit
                         // value so that high flag bits do not make a signed conversion fail.
                         UIntPtr lparam = (UIntPtr)(void*)m.LParam;
-                        wparam = lparam.ToUInt32();
+                        keyLParam = lparam.ToUInt32();
                     }
                     uint scancode =
-                        VNCViewerSDK.VNCViewerSDK.WMKeyToUSBScancode(wparam);
+                        VNCViewerSDK.VNCViewerSDK.WMKeyToUSBScancode(keyLParam);
                     // UInt32.MaxValue means the SDK has no USB mapping for this key. Such messages
                     // fall through to the final return false, so .NET still handles them and
                     // nothing is tracked in pressedKeys.
@@ -550,7 +550,7 @@ namespace RealVNC.VNCViewerControl
                         // Returning true removes the message from the queue, so .NET never sees
                         // the key. Any other value lets normal Windows Forms key handling run as
                         // well.
-                        return suppress == 1;
+                        return suppress == (byte)VNCUSBKeyEventResponse.Success;
                     }
                 }
 

@@ -3,7 +3,7 @@ using Intel.Manageability.KVM;
 namespace Torritix.Command.vProOutOfBand.KVMView
 {
     /// <summary>
-    /// this object is used by KVembSDK(libSDK) native interface methods to 
+    /// this object is used by KVMLibSDK(libSDK) native interface methods to 
     /// get AMT device connection information for KVM communication.
     /// </summary>
     public class KVMLibSettings: Intel.Manageability.KVM.KVMLibSDK.ISettings

@@ -674,8 +674,8 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             // The wait gives the remote display time to settle before one key is pressed and
             // released to wake the screen.
             Thread.Sleep(2000);
-            _viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol(16));
-            _viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol(16));
+            _viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.ShiftKey));
+            _viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.ShiftKey));
         }
 
         /// <summary>
@@ -845,7 +845,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             // Port 5900 is the standard RFB port, and the viewer connects to the host on it
             // directly. Any other port goes through the KVM library's local proxy, and StopViewer
             // follows the same test to decide whether KVMStop is needed.
-            if (KVMLibSDK.Settings.GetPort() == 5900)
+            if (KVMLibSDK.Settings.GetPort() == (int)KVMLibSDK.AMT_PORTS.RFB)
             {
                 this._viewerPanel.Connect(KVMLibSDK.Settings.GetHost());
             }
@@ -883,7 +883,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             this._viewerPanel.Disconnect();
             // Only the proxied path started the KVM library, so only that path is stopped here.
             // With port 5900 the viewer disconnect is the whole teardown.
-            if (KVMLibSDK.Settings.GetPort() != 5900)
+            if (KVMLibSDK.Settings.GetPort() != (int)KVMLibSDK.AMT_PORTS.RFB)
             {
                 revcode = KVMLibSDK.KVMStop();
             }
@@ -1497,12 +1497,12 @@ namespace Torritix.Command.vProOutOfBand.KVMView
         {
             // All three keys are pressed in order, then released in the same order, so the remote
             // side sees them held down together.
-            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol(17));
-            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol(18));
-            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol(46));
-            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol(17));
-            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol(18));
-            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol(46));
+            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.ControlKey));
+            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.Menu));
+            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Down, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.Delete));
+            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.ControlKey));
+            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.Menu));
+            this._viewerPanel.Viewer.SendKeyEvent(VNCKeyEventType.Up, VNCViewerSDK.SpecialKeyToXKeySymbol((int)Keys.Delete));
         }
 
         /// <summary>

@@ -492,10 +492,10 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             try
             {
                 WsmanItem properties = new WsmanItem();
-                WsmanItem.Epr iane = new WsmanItem.Epr("CIM_ComputerSystem");
+                WsmanItem.Epr computerSystemRef = new WsmanItem.Epr("CIM_ComputerSystem");
                 WsmanItem.Epr apmse = new WsmanItem.Epr("CIM_AssociatedPowerManagementService");
-                iane.Selectors.Add("Name", "ManagedSystem");
-                apmse.Selectors.Add("UserOfService", iane.ToString());
+                computerSystemRef.Selectors.Add("Name", "ManagedSystem");
+                apmse.Selectors.Add("UserOfService", computerSystemRef.ToString());
                 DateTime startTime = DateTime.Now;
                 do
                 {
@@ -545,10 +545,10 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             try 
             {
                 WsmanItem properties = new WsmanItem();
-                WsmanItem.Epr iane = new WsmanItem.Epr("CIM_ComputerSystem");
+                WsmanItem.Epr computerSystemRef = new WsmanItem.Epr("CIM_ComputerSystem");
                 WsmanItem.Epr apmse = new WsmanItem.Epr("CIM_AssociatedPowerManagementService");
-                iane.Selectors.Add("Name", "ManagedSystem");
-                apmse.Selectors.Add("UserOfService", iane.ToString());
+                computerSystemRef.Selectors.Add("Name", "ManagedSystem");
+                apmse.Selectors.Add("UserOfService", computerSystemRef.ToString());
                 properties.Xml = _session.Get(apmse.ToString(), 0);
                 int tempPowerState = 0;
                 int.TryParse(properties.GetProperty("PowerState"), out tempPowerState);
@@ -577,10 +577,10 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                 string method = "RequestPowerStateChange";
                 string Uri = "http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/CIM_PowerManagementService";
                 WsmanItem properties = WsmanItem.CreateMethodInput(method, Uri);
-                WsmanItem.Epr iane = new WsmanItem.Epr("CIM_ComputerSystem");
-                iane.Selectors.Add("Name", "ManagedSystem");
+                WsmanItem.Epr computerSystemRef = new WsmanItem.Epr("CIM_ComputerSystem");
+                computerSystemRef.Selectors.Add("Name", "ManagedSystem");
                 properties.SetProperty("PowerState", ((int)powerState).ToString());
-                properties.SetProperty("ManagedElement", iane);
+                properties.SetProperty("ManagedElement", computerSystemRef);
                 properties.Xml = _session.Invoke(method, Uri, properties.Xml, 0);
             }
             catch (Exception e)
@@ -602,7 +602,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView
         public static bool PowerStateChange(string networkAddress, string username, string password, string powerState)
         {
             bool returnValue = false;
-            uint x = 0;
+            uint returnCode = 0;
             ManagementScope ms = null;
             ConnectionOptions co = new ConnectionOptions();
             ObjectQuery objectQuery = null;
@@ -621,12 +621,10 @@ namespace Torritix.Command.vProOutOfBand.KVMView
 
                 objectQuery = new ObjectQuery("SELECT * FROM Win32_OperatingSystem");
                 searcher = new ManagementObjectSearcher(ms, objectQuery);
-                object res;
                 foreach (ManagementObject mgmtObject in searcher.Get())
                 {
-                    res = mgmtObject.InvokeMethod(powerState, new object[] { });
-                    x = (uint)res;
-                    if (x == 0)
+                    returnCode = (uint)mgmtObject.InvokeMethod(powerState, new object[] { });
+                    if (returnCode == 0)
                     {
                         returnValue = true;
                     }
@@ -851,15 +849,15 @@ namespace Torritix.Command.vProOutOfBand.KVMView
                 {
                     //SetOneTimeBootSettings
                     WsmanItem value = new WsmanItem();
-                    WsmanItem.Epr itr = new WsmanItem.Epr("AMT_BootSettingData");
-                    itr.Selectors.Add(KEY_INSTANCE_ID, ID_BOOT_SETTING_DATA);
-                    value.Xml = _session.Get(itr.ToString(), 0);
+                    WsmanItem.Epr bootSettingDataRef = new WsmanItem.Epr("AMT_BootSettingData");
+                    bootSettingDataRef.Selectors.Add(KEY_INSTANCE_ID, ID_BOOT_SETTING_DATA);
+                    value.Xml = _session.Get(bootSettingDataRef.ToString(), 0);
                     value.SetProperty(BOOTSETTING_BIOSSETUP, "true");
                     value.SetProperty(BOOTSETTING_USESOL, "false");
                     value.SetProperty(BOOTSETTING_USEIDER, "false");
                     value.SetProperty(BOOTSETTING_BOOTMEDIAINDEX, "0");
                     value.SetProperty(BOOTSETTING_USEPASSWORDBYPASS, "false");
-                    value.Xml = _session.Put(itr.ToString(), value.Xml, 0);
+                    value.Xml = _session.Put(bootSettingDataRef.ToString(), value.Xml, 0);
                     Log.Write(LogLevelEnum.Verbose, "KVMVUE-RTB06", string.Format("AMT Boot settings data: {0}", value.ToString()));
 
                     //SetBootConfigRoleBIOSSetup
