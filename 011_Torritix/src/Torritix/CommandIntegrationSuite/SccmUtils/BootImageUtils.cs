@@ -643,9 +643,8 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
 
             backgroundWorker.ReportProgress(15,
                     new ProgressInformation("Extracting all files from the cab ", cabInformation.FileName, 15));
-            string bootImageList0 = String.Empty;
             cabUtils.ExtractAllFromCab(cabInformation.FileName, tempDirectory,
-                                       remaining, backgroundWorker, bootImageList0);
+                                       remaining, backgroundWorker, String.Empty);
 
             backgroundWorker.ReportProgress(20,
                     new ProgressInformation("Extraction completed", "Extraction completed", 20));
@@ -1376,17 +1375,17 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                 IResultObject updateResult = IntegrationKitUtilities.UpdateTheDP(this.Connection, PkgID, IntegrationKitUtilities.PackageType.BOOT_IMAGE);
                 // The counter advances for every entry, including failed ones, so the numbers in
                 // the list can skip values and still match the position of each entry.
-                int successfullyAssignedDPs = 1;
+                int dpNumber = 1;
                 foreach (KeyValuePair<string, bool> eachEntry in listOfAssignedDPs)
                 {
                     if (eachEntry.Value)
                     {
                         Log.Write(LogLevelEnum.DEBUG, "SUTILS-MUP02",
-                          String.Format("Distribution point: ({0}) {1}", successfullyAssignedDPs.ToString(), eachEntry.Key));
+                          String.Format("Distribution point: ({0}) {1}", dpNumber.ToString(), eachEntry.Key));
                          // SectionContent starts null, and concatenation treats null as empty.
-                         errorMessage.SectionContent = errorMessage.SectionContent + "\n\t(" + successfullyAssignedDPs.ToString() + ")" + eachEntry.Key;
+                         errorMessage.SectionContent = errorMessage.SectionContent + "\n\t(" + dpNumber.ToString() + ")" + eachEntry.Key;
                     }
-                    successfullyAssignedDPs++;
+                    dpNumber++;
                 }
                 // A null update result counts as failure even when some distribution points were
                 // assigned.

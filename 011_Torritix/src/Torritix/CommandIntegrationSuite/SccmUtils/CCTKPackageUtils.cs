@@ -113,8 +113,8 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
 
             // A random file name without its extension gives a fresh, unique folder name under the
             // temp path, so each run extracts into its own directory.
-            String guid = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
-            String destDir = Path.Combine(Path.GetTempPath(), guid);
+            String tempFolder = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
+            String destDir = Path.Combine(Path.GetTempPath(), tempFolder);
             Log.Write(LogLevelEnum.Verbose2, "SUTILS-CCP02", string.Format("Package destination directory: {0}", destDir));
 
             SoftwarePackage swPackage = null;
@@ -205,9 +205,7 @@ exit /b %RC%
             try
             {
                 DUP dup = new DUP(objCCTKSoftwarePackage.pathToExe);
-                bool isInvalid = !dup.IsValidCCTK_SCE();
-
-                return isInvalid;
+                return !dup.IsValidCCTK_SCE();
             }
             catch (Exception e)
             {

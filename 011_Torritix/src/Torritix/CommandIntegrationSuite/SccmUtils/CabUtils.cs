@@ -1782,9 +1782,9 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
             try
             {
                 // Uses this instance's connection.
-                DistributionPoint ebprov = new DistributionPoint(this.Connection);
+                DistributionPoint distributionPoint = new DistributionPoint(this.Connection);
                 // The result maps each distribution point to whether its assignment succeeded.
-                Dictionary<string, Boolean> dic = ebprov.AssignPackageToDistributionPoints(PkgID, distributionPoints);
+                Dictionary<string, Boolean> dic = distributionPoint.AssignPackageToDistributionPoints(PkgID, distributionPoints);
 
                 // A null result means the update failed.
                 IResultObject updatedResultObect = IntegrationKitUtilities.UpdateTheDP(this.Connection, PkgID, IntegrationKitUtilities.PackageType.Driver);

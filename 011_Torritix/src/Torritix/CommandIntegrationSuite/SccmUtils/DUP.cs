@@ -65,12 +65,12 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                             var displayNodes = packageXml.SelectNodes("//Name/Display");
                             foreach (XmlNode displayNode in displayNodes)
                             {
-                                string name1 = displayNode.InnerText;
-                                Log.Write(LogLevelEnum.DEBUG, "SUTILS-GDN02", $"DUP Display Name: {name1}");
+                                string displayName = displayNode.InnerText;
+                                Log.Write(LogLevelEnum.DEBUG, "SUTILS-GDN02", $"DUP Display Name: {displayName}");
 
                                 // Returns the first Display node found; if none exists the loop
                                 // ends and null is returned.
-                                return name1;
+                                return displayName;
                             }
                         }
                     }

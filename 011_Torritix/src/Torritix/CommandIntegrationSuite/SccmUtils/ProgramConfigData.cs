@@ -129,7 +129,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
             }
             set
             {
-                SetDwordValueInRegistry(KEY_LOG_FILE_SIZE, Convert.ToInt32(value));
+                SetDwordValueInRegistry(KEY_LOG_FILE_SIZE, value);
             }
         }
 
@@ -250,9 +250,7 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
             try
             {
                 //  Init Log Options
-                LogLevelEnum logLevel = ProgramConfigData.LogLevel;
-
-                Log.LogLevel = logLevel;
+                Log.LogLevel = ProgramConfigData.LogLevel;
                 Log.LogLocation = ProgramConfigData.LogLocation;
                 Log.LogFileName = ProgramConfigData.LogFileName;
                 Log.ProductVersion = ProgramConfigData.ProductVersion;

@@ -93,8 +93,8 @@ namespace Torritix.CommandIntegrationSuite.SccmUtils
                 }
                 else
                 {
-                    string mergeBox = "Not able to retrieve available distribution points.\nHence will not be able to add packages to distribution point.";
-                    MessageBox.Show(mergeBox, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    string message = "Not able to retrieve available distribution points.\nHence will not be able to add packages to distribution point.";
+                    MessageBox.Show(message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     Log.Write(LogLevelEnum.Normal, "SUTILS-GSD04", "Not able to retrieve available distribution points");
                 }
             }
