@@ -65,20 +65,19 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                 where c.Fk_task_id == taskID && c.Fk_system_id == s.Pk_id
                 select s.Network_address;
 
-            // Calculate the union and intersection of all the new systems and the systems already
-            // stored in the database.
+            // Compare the new systems with the systems already stored in the database.
             //
             var newSystems = from c in newClients select c.NetworkAddress;
             // The symmetric difference keeps only addresses in exactly one of the two sets;
             // addresses in both need no change. For example, stored {A, B} and new {B, C} give {A,
             // C}: A is removed and C is added.
-            var union = new HashSet<string>(taskSystems);
-            var intersection = new HashSet<string>(newSystems);
-            intersection.SymmetricExceptWith(union);
+            var storedSystems = new HashSet<string>(taskSystems);
+            var changedSystems = new HashSet<string>(newSystems);
+            changedSystems.SymmetricExceptWith(storedSystems);
 
             // Update each client record appropriately.
             //
-            foreach (string networkAddress in intersection)
+            foreach (string networkAddress in changedSystems)
             {
                 // taskSystems is a deferred query, so each Contains call runs against the
                 // database. Membership here means the address is stored but no longer wanted, so
@@ -141,15 +140,15 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
 
             // Build sets of the boot devices in the old set and new set.
             //
-            var union = new HashSet<byte>(oldBootOrder);
-            var intersection = new HashSet<byte>(deviceIDs);
+            var oldSet = new HashSet<byte>(oldBootOrder);
+            var newSet = new HashSet<byte>(deviceIDs);
 
             // The devices in both the old and new sets keep their record, and only Boot_order is
             // rewritten from newBootOrder. For example, old {1, 2} and new {2, 3} update device 2
             // only.
-            var unionCopy = new HashSet<byte>(intersection);
-            unionCopy.IntersectWith(union);
-            foreach (byte id in unionCopy)
+            var inBoth = new HashSet<byte>(newSet);
+            inBoth.IntersectWith(oldSet);
+            foreach (byte id in inBoth)
             {
                 var bd = (BootDevice)Enum.ToObject(typeof(BootDevice), id);
                 var recBootDevice = getBootDeviceRecord(dc, configRec.Pk_id, bd);
@@ -158,9 +157,9 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
 
             // The devices in exactly one set are removed (old only) or added (new only). With old
             // {1, 2} and new {2, 3}, device 1 is removed and device 3 is added.
-            var intersectionCopy = new HashSet<byte>(intersection);
-            intersectionCopy.SymmetricExceptWith(union);
-            foreach (byte id in intersectionCopy)
+            var inOneOnly = new HashSet<byte>(newSet);
+            inOneOnly.SymmetricExceptWith(oldSet);
+            foreach (byte id in inOneOnly)
             {
                 var bd = (BootDevice)Enum.ToObject(typeof(BootDevice), id);
                 // oldBootOrder is deferred and queries the database again on each call.
@@ -198,14 +197,14 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
 
             // Build sets of the BIOS attributes in the old set and new set.
             //
-            var union = new HashSet<string>(oldBIOSAttributes);
-            var intersection = new HashSet<string>(attributeNames);
+            var oldSet = new HashSet<string>(oldBIOSAttributes);
+            var newSet = new HashSet<string>(attributeNames);
 
             // The attributes in both sets keep their record, and only the value is replaced from
             // newBIOSAttributes.
-            var unionCopy = new HashSet<string>(intersection);
-            unionCopy.IntersectWith(oldBIOSAttributes);
-            foreach (string attributeName in unionCopy)
+            var inBoth = new HashSet<string>(newSet);
+            inBoth.IntersectWith(oldBIOSAttributes);
+            foreach (string attributeName in inBoth)
             {
                 var biosAttribute = getBIOSAttributeRecord(dc, configRec.Pk_id, attributeName);
                 biosAttribute.Attribute_value = newBIOSAttributes[attributeName];
@@ -213,9 +212,9 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
 
             // The attributes in exactly one set are removed (stored only) or added (new only). For
             // example, stored {X, Y} and new {Y, Z} remove X, add Z and update Y above.
-            var intersectionCopy = new HashSet<string>(intersection);
-            intersectionCopy.SymmetricExceptWith(union);
-            foreach (string attributeName in intersectionCopy)
+            var inOneOnly = new HashSet<string>(newSet);
+            inOneOnly.SymmetricExceptWith(oldSet);
+            foreach (string attributeName in inOneOnly)
             {
                 // oldBIOSAttributes is deferred, so this check queries the database each time.
                 if (oldBIOSAttributes.Contains(attributeName))
