@@ -394,17 +394,7 @@ exit /b %RC%
         /// </summary>
         public String DeleteCCTKPackageXML(CCTKPackage cctkPackage)
         {
-            string packageContent = _CCTKDeletePackageTemplate;
-            packageContent = packageContent.Replace(@"%CCTKPACKAGENAME%", cctkPackage.PackageName.ToString())
-                                                .Replace(@"%VERSION%", cctkPackage.VersionInfo.ToString())
-                                                .Replace(@"%SOURCEPATH%", cctkPackage.PkgSourcePath)
-                                                .Replace(@"%DESCRIPTION%", PROGRAM_DESCRIPTION + " provides system configuration abilities for Torritix client systems");
-
-            FileInfo file = new FileInfo(Path.GetTempFileName());
-            file.MoveTo(file.FullName.Replace(".tmp", ".xml"));
-            File.AppendAllText(file.FullName, packageContent);
-
-            return file.FullName;
+            return ProcessCCTKPackageXML(cctkPackage, false);
         }
 
         /// <summary>
