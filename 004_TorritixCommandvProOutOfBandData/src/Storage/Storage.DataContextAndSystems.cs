@@ -301,20 +301,20 @@ namespace Torritix.Command.vProOutOfBand.Data.Storage
                         // version check is made.
                         if (ProgramConfigData.IsIntegrationSuite)
                         {
-                            // Version table not found on detecting SSQL
-                            // Create new version table and add the current version number
-                            dc.ExecuteCommand(CreateVersionTableSql);
-                            // The version row is written before the view and seed data are
-                            // created. The next start then takes the upgrade branch instead of
-                            // creating everything again.
-                            dc.ExecuteCommand(SetVersionRow);
-
-                            // Create SCCM Systems view and related indexes
+                            // Create SCCM Systems view and related indexes; a view left by an
+                            // earlier attempt that failed is dropped first
+                            dc.ExecuteCommand(DropSCCMSystemsViewSql);
                             dc.ExecuteCommand(CreateSCCMSystemsViewSql);
                             dc.ExecuteCommand(CreateSCCMSystemTableIndexes);
 
                             // Run a script to initialize DB with command list, memory types, default providers etc.
                             dc.ExecuteCommand(InitDatabaseScript);
+
+                            // Version table not found on detecting SSQL
+                            // Create new version table and add the current version number, once
+                            // everything above is in place, so a failed attempt is made again
+                            dc.ExecuteCommand(CreateVersionTableSql);
+                            dc.ExecuteCommand(SetVersionRow);
                         }
                     }
                     else
