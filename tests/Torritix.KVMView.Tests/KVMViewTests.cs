@@ -130,9 +130,13 @@ namespace Torritix.KVMView.Tests
             {
                 session.StartKVMView("-nows -rfbpass P");                                                       // no host: the dialog asks
                 Assert.True(session.HasWindow("KVMView Connection"));
-                session.Click("KVMView Connection", 150, 119);                                                  // Computer
+                session.Click("KVMView Connection", 440, 246, 270, 151);                                        // Options >>, Computer
                 session.XDoTool("type --delay 50 127.0.0.1");
-                session.Click("KVMView Connection", 157, 245);                                                  // Connect
+                session.Click("KVMView Connection", 66, 229, 268, 263);                                         // logged-on credentials off, Digest User
+                session.XDoTool("type --delay 50 admin");
+                session.Click("KVMView Connection", 268, 293);                                                  // Password
+                session.XDoTool("type --delay 50 S3cret!pw");
+                session.Click("KVMView Connection", 60, 359, 157, 518);                                         // Allow credentials to be saved, Connect
 
                 Assert.True(KVMViewSession.WaitFor(() => server.Events.Contains("connected"), 20));
                 Assert.True(session.HasWindow(Connected));
@@ -142,6 +146,10 @@ namespace Torritix.KVMView.Tests
                 Assert.Matches("\"UseRFB\"[^<]*<value>True", File.ReadAllText(userConfig));
                 Assert.Matches("\"CompanyNameFolder\"[^<]*<value>Torritix<", File.ReadAllText(userConfig));      // the data folder kept
                 Assert.Matches("\"ProductNameFolder\"[^<]*<value>KVMView<", File.ReadAllText(userConfig));
+                Assert.Matches("\"UserName\"[^<]*<value>admin<", File.ReadAllText(userConfig));                  // the passwords saved protected
+                Assert.Matches("\"Password\"[^<]*<value>[^<]", File.ReadAllText(userConfig));
+                Assert.DoesNotContain("S3cret!pw", File.ReadAllText(userConfig));
+                Assert.Matches("\"RFBPassword\"[^<]*<value>[^<]{8}", File.ReadAllText(userConfig));            // not P
             }
         }
 
@@ -159,6 +167,21 @@ namespace Torritix.KVMView.Tests
                 session.XDoTool("key Return");
                 Assert.True(session.KVMView.WaitForExit(10000));                                                // no KVM enable afterwards
                 Assert.Equal(0, session.KVMView.ExitCode);
+
+                session.StartKVMView("-nows");                                                                  // Apply in the dialog writes the settings
+                Assert.True(session.HasWindow("KVMView Connection"));
+                session.Click("KVMView Connection", 251, 246);
+                string userConfig = null;
+                Assert.True(KVMViewSession.WaitFor(() => (userConfig = Directory.GetFiles(session.Home, "user.config", SearchOption.AllDirectories).SingleOrDefault()) != null, 10));
+                session.KVMView.Kill();
+                session.KVMView.WaitForExit(10000);
+                File.WriteAllText(userConfig, Regex.Replace(Regex.Replace(File.ReadAllText(userConfig),
+                    "(\"TrustedHosts\"[^<]*<value>)[^<]*", "${1}127.0.0.1"), "(\"AllowUnencrypted\"[^<]*<value>)[^<]*", "${1}False"));
+                session.StartKVMView("-winrm");                                                                 // the client set from those settings
+                Assert.True(session.HasWindow("^KVMView$"));
+                config = File.ReadAllText(Directory.GetFiles(session.Home, "client.xml", SearchOption.AllDirectories).Single());
+                Assert.Contains("AllowUnencrypted>false<", config);
+                Assert.Contains("TrustedHosts>127.0.0.1<", config);
             }
         }
 

@@ -49,9 +49,9 @@ namespace Torritix.Command.vProOutOfBand.KVMView
             XmlNode config = doc.DocumentElement.SelectSingleNode ("cfg:Auth/cfg:Digest", nsm);
             config.InnerText = "true";
             config = doc.DocumentElement.SelectSingleNode ("cfg:AllowUnencrypted", nsm);
-            config.InnerText = "true";
+            config.InnerText = Properties.Settings.Default.AllowUnencrypted ? "true" : "false";
             config = doc.DocumentElement.SelectSingleNode ("cfg:TrustedHosts", nsm);
-            config.InnerText = "*";
+            config.InnerText = Properties.Settings.Default.TrustedHosts;
             resource = session.Put ("winrm/config/client", doc.InnerXml, 0);
         }
 

@@ -61,18 +61,18 @@ namespace Torritix.Command.vProOutOfBand.KVMView.Properties {
         }
         
         /// <summary>
-        /// This value is kept as a plain string in the user settings store, with no transformation
-        /// done here.
+        /// This value is kept in the user settings store protected for the Windows user (DPAPI); a
+        /// value stored as plain text is read as it stands.
         /// </summary>
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public string Password {
             get {
-                return ((string)(this["Password"]));
+                return Unprotect((string)(this["Password"]));
             }
             set {
-                this["Password"] = value;
+                this["Password"] = Protect(value);
             }
         }
         
@@ -81,10 +81,34 @@ namespace Torritix.Command.vProOutOfBand.KVMView.Properties {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public string RFBPassword {
             get {
-                return ((string)(this["RFBPassword"]));
+                return Unprotect((string)(this["RFBPassword"]));
             }
             set {
-                this["RFBPassword"] = value;
+                this["RFBPassword"] = Protect(value);
+            }
+        }
+        
+        private static string Protect(string value) {
+            if (string.IsNullOrEmpty(value)) {
+                return value;
+            }
+            return global::System.Convert.ToBase64String(global::System.Security.Cryptography.ProtectedData.Protect(
+                global::System.Text.Encoding.UTF8.GetBytes(value), null, global::System.Security.Cryptography.DataProtectionScope.CurrentUser));
+        }
+        
+        private static string Unprotect(string value) {
+            if (string.IsNullOrEmpty(value)) {
+                return value;
+            }
+            try {
+                return global::System.Text.Encoding.UTF8.GetString(global::System.Security.Cryptography.ProtectedData.Unprotect(
+                    global::System.Convert.FromBase64String(value), null, global::System.Security.Cryptography.DataProtectionScope.CurrentUser));
+            }
+            catch (global::System.FormatException) {
+                return value;
+            }
+            catch (global::System.Security.Cryptography.CryptographicException) {
+                return value;
             }
         }
         
