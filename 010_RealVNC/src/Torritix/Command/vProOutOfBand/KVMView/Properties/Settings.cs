@@ -61,7 +61,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView.Properties {
         }
         
         /// <summary>
-        /// This value is kept in the user settings store protected for the Windows user (DPAPI); a
+        /// This value is kept in the user settings store protected as Cryptor protects passwords; a
         /// value stored as plain text is read as it stands.
         /// </summary>
         [global::System.Configuration.UserScopedSettingAttribute()]
@@ -72,7 +72,7 @@ namespace Torritix.Command.vProOutOfBand.KVMView.Properties {
                 return Unprotect((string)(this["Password"]));
             }
             set {
-                this["Password"] = Protect(value);
+                this["Password"] = global::Torritix.Command.vProOutOfBand.Utils.Encryption.Cryptor.ProtectPassword(value);
             }
         }
         
@@ -84,25 +84,13 @@ namespace Torritix.Command.vProOutOfBand.KVMView.Properties {
                 return Unprotect((string)(this["RFBPassword"]));
             }
             set {
-                this["RFBPassword"] = Protect(value);
+                this["RFBPassword"] = global::Torritix.Command.vProOutOfBand.Utils.Encryption.Cryptor.ProtectPassword(value);
             }
-        }
-        
-        private static string Protect(string value) {
-            if (string.IsNullOrEmpty(value)) {
-                return value;
-            }
-            return global::System.Convert.ToBase64String(global::System.Security.Cryptography.ProtectedData.Protect(
-                global::System.Text.Encoding.UTF8.GetBytes(value), null, global::System.Security.Cryptography.DataProtectionScope.CurrentUser));
         }
         
         private static string Unprotect(string value) {
-            if (string.IsNullOrEmpty(value)) {
-                return value;
-            }
             try {
-                return global::System.Text.Encoding.UTF8.GetString(global::System.Security.Cryptography.ProtectedData.Unprotect(
-                    global::System.Convert.FromBase64String(value), null, global::System.Security.Cryptography.DataProtectionScope.CurrentUser));
+                return global::Torritix.Command.vProOutOfBand.Utils.Encryption.Cryptor.UnprotectPassword(value);
             }
             catch (global::System.FormatException) {
                 return value;
